@@ -1,0 +1,15 @@
+using ConnectCore.Common;
+using ConnectCore.UDP;
+
+namespace PcConnection.Common
+{
+    /// <summary>
+    /// Has no state, and its constructor does nothing.
+    /// </summary>
+    class AppConfiguration
+    {
+        public AppConfiguration()
+        {
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq.Expressions;
+
+namespace PcConnection.Common
+{
+    /// <summary>
+    /// Keeps property values in a dictionary keyed by property name and raises PropertyChanged when
+    /// a value is set.
+    /// </summary>
+    public class PropertyNotifyObject : NotifyPropertyBase
+    {
+        private Dictionary<object, object> _ValueDictionary = new Dictionary<object, object>();
+
+        public T GetPropertyValue<T>(string propertyName)
+        {
+            if (string.IsNullOrEmpty(propertyName))
+            {
+                throw new ArgumentException("invalid " + propertyName);
+            }
+            // The first read of an unset name stores default(T) and raises no change.
+            if (!_ValueDictionary.TryGetValue(propertyName, out object value))
+            {
+                value = default(T);
+                _ValueDictionary.Add(propertyName, value);
+            }
+
+            // Throws InvalidCastException if the name was stored with a different type.
+            return (T)value;
+        }
+
+        public void SetPropertyValue<T>(string propertyName, T value)
+        {
+            // The first set of a name always raises PropertyChanged.
+            if (_ValueDictionary.ContainsKey(propertyName) == false || _ValueDictionary[propertyName] != (object)value)
+            {
+                _ValueDictionary[propertyName] = value;
+                OnPropertyChanged(propertyName);
+            }
+        }
+
+        ~PropertyNotifyObject()
+        {
+            ClearProperty();
+        }
+
+        protected void ClearProperty()
+        {
+            if (_ValueDictionary != null)
+            {
+                _ValueDictionary.Clear();
+            }
+        }
+    }
+    /// <summary>
+    /// INotifyPropertyChanged实现基类
+    /// </summary>
+    public class NotifyPropertyBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// A null or empty name tells WPF bindings that all properties changed.
+        /// </summary>
+        public void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Takes the name from a member lambda; for example, () =&gt; Title gives "Title". The body
+        /// must be a member access.
+        /// </summary>
+        public void OnPropertyChanged<T>(Expression<Func<T>> expression)
+        {
+            if (PropertyChanged != null)
+            {
+                var propertyName = (expression.Body as MemberExpression).Member.Name;
+                this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+}

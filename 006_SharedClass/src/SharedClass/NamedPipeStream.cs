@@ -1,0 +1,62 @@
+using System;
+using System.IO.Pipes;
+using System.Text;
+
+namespace SharedClass
+{
+    /// <summary>
+    /// Frames each message as a two-byte big-endian length followed by UTF-16 bytes.
+    /// </summary>
+    internal class NamedPipeStream
+    {
+        internal PipeStream pipeStream;
+        private readonly UnicodeEncoding streamEncoding = new UnicodeEncoding();
+
+
+        public string Read()
+        {
+            // High byte first; 0x01 then 0x2C gives 1*256+44 = 300 bytes.
+            int len = pipeStream.ReadByte() * 256;
+            len += pipeStream.ReadByte();
+            byte[] inBuffer = new byte[len];
+            // A single Read may return fewer bytes than requested.
+            pipeStream.Read(inBuffer, 0, len);
+            string returnString = streamEncoding.GetString(inBuffer);
+            return returnString;
+        }
+
+        public bool Write(string outString)
+        {
+            try
+            {
+                byte[] outBuffer = streamEncoding.GetBytes(outString);
+                int len = outBuffer.Length;
+                // The header holds at most 65535, so longer messages are cut to that many bytes.
+                if (len > UInt16.MaxValue)
+                {
+                    len = (int)UInt16.MaxValue;
+                }
+                // 300 is sent as 300/256 = 1 and 300&255 = 44.
+                pipeStream.WriteByte((byte)(len / 256));
+                pipeStream.WriteByte((byte)(len & 255));
+                pipeStream.Write(outBuffer, 0, len);
+                pipeStream.Flush();
+                // True means the bytes were flushed, not that the other side read them.
+                return true;
+            }
+            catch { }
+            return false;
+        }
+
+        /// <summary>
+        /// Close and Dispose are null-safe, so calling this twice does no harm.
+        /// </summary>
+        public virtual void Close()
+        {
+            pipeStream?.Close();
+            pipeStream?.Dispose();
+            pipeStream = null;
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace SharedClass
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    internal class PipeConfiguration
+    {
+
+    }
+}

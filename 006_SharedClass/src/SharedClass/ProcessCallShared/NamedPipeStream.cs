@@ -1,0 +1,73 @@
+using System;
+using System.IO.Pipes;
+using System.Text;
+
+namespace SharedClass.ProcessCallShared
+{
+    /// <summary>
+    /// Same two-byte length framing as the other pipe stream, plus IDisposable so it fits in using
+    /// blocks.
+    /// </summary>
+    internal class NamedPipeStream : IDisposable
+    {
+        internal PipeStream pipeStream;
+        private readonly UnicodeEncoding streamEncoding = new UnicodeEncoding();
+
+        /// <summary>
+        /// Must be called before Read, Write or Close, or those see a null stream.
+        /// </summary>
+        public void InitNamedPipeStream(PipeStream stream)
+        {
+            pipeStream = stream;
+        }
+
+        public string Read()
+        {
+            // At end of stream ReadByte returns -1, giving a negative length.
+            int len = pipeStream.ReadByte() * 256;
+            len += pipeStream.ReadByte();
+            byte[] inBuffer = new byte[len];
+            // A single Read may return fewer bytes than requested.
+            pipeStream.Read(inBuffer, 0, len);
+            string returnString = streamEncoding.GetString(inBuffer);
+            return returnString;
+        }
+
+        public bool Write(string outString)
+        {
+            try
+            {
+                byte[] outBuffer = streamEncoding.GetBytes(outString);
+                int len = outBuffer.Length;
+                // Longer messages are cut to 65535 bytes.
+                if (len > UInt16.MaxValue)
+                {
+                    len = (int)UInt16.MaxValue;
+                }
+                // High byte is len/256, low byte is len&255.
+                pipeStream.WriteByte((byte)(len / 256));
+                pipeStream.WriteByte((byte)(len & 255));
+                pipeStream.Write(outBuffer, 0, len);
+                pipeStream.Flush();
+                return true;
+            }
+            catch { }
+            return false;
+        }
+
+        public virtual void Close()
+        {
+            pipeStream?.Close();
+            pipeStream?.Dispose();
+            pipeStream = null;
+        }
+
+        /// <summary>
+        /// Disposing also nulls the stream, so the object cannot be used again.
+        /// </summary>
+        public void Dispose()
+        {
+            Close();
+        }
+    }
+}

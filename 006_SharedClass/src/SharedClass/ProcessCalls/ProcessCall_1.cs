@@ -1,0 +1,10 @@
+namespace SharedClass.ProcessCalls
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class ProcessCall_1
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace ConnectCore
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    class P2PService
+    {
+    }
+}
