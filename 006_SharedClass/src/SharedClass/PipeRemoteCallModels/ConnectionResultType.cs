@@ -1,0 +1,6 @@
+namespace SharedClass.PipeRemoteCallModels
+{
+    public enum ConnectionResultType
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SharedClass
+{
+    public enum PipeRequestType
+    {
+    }
+}
