@@ -84,6 +84,8 @@ namespace SharedClass
                 try
                 {
                     stream ??= createPipe(pipeName);
+                    // A second instance keeps the pipe open while this one is connected and served.
+                    next = createPipe(pipeName);
                     await stream.WaitForConnectionAsync(cancellation.Token);
                 }
                 catch (Exception ex)
@@ -91,6 +93,7 @@ namespace SharedClass
                     stream?.Dispose();
                     if (cancellation.IsCancellationRequested)
                     {
+                        next?.Dispose();
                         return;
                     }
 
@@ -99,7 +102,6 @@ namespace SharedClass
                     continue;
                 }
 
-                // The next instance listens at once; this call is served beside it.
                 _ = Task.Run(() => Serve(callee, rpcInterface, stream));
             }
         }
