@@ -76,7 +76,7 @@ namespace ConnectCore.TccpConnect
         /// </summary>
         public async Task<NsdScanResult> QueryAsync()
         {
-            this.sd.QueryServiceInstances("_tccp._tcp.local");
+            this.sd.QueryServiceInstances("_tccp._tcp");
             await Task.Delay(300);
             return this.nsdScanResult;
         }

@@ -113,7 +113,7 @@ namespace ConnectCore.TccpConnect
 
         public ConnectResult ConnectResult { get; set; }
 
-        public ConnectResult ConnectionRequest(Action connectionComplete, ConnectTypes connectType)
+        public ConnectResult ConnectionRequest(Action cancelCallbackAction, ConnectTypes connectType = ConnectTypes.QRConnect)
         {
             ConnectResult = new ConnectResult { Ip = ip };
             try
@@ -129,9 +129,9 @@ namespace ConnectCore.TccpConnect
 
                 WriteData(messageData, TccpMessageType.Request);
 
-                if (connectionComplete != null) //请求阻塞的情况下 需要放到线程中去回调 以免造成非正常等待
+                if (cancelCallbackAction != null) //请求阻塞的情况下 需要放到线程中去回调 以免造成非正常等待
                 {
-                    connectionComplete();
+                    cancelCallbackAction();
                 }
 
                 networkStream.ReadTimeout = 40000;
@@ -161,7 +161,7 @@ namespace ConnectCore.TccpConnect
             return ConnectResult;
         }
 
-        public ConnectResult ConnectionResponse(Func<TccpSocketClient, bool> connectionComplete)
+        public ConnectResult ConnectionResponse(Func<TccpSocketClient, bool> connectionComplete = null)
         {
             ConnectResult = new ConnectResult { Ip = ip };
             try

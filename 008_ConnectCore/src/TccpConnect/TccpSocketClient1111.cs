@@ -1,5 +1,5 @@
-using ConnectCore.Core;
-using ConnectCore.Model.Connect;
+using SharedClass;
+using ConnectCore;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -107,7 +107,7 @@ namespace ConnectCore.TccpConnect
 
                 // Only connectCheck equal to 1 counts as acceptance. A missing field or null JSON
                 // yields Reject.
-                var validate = (Core.SharedClass.Json.ToObject<dynamic>(data.JsonData)?.connectCheck == 1) ? true : false;
+                var validate = (SharedClass.Json.ToObject<dynamic>(data.JsonData)?.connectCheck == 1) ? true : false;
                 connectResult.ConnectStatus = validate ? ConnectResultStatus.Succeed : ConnectResultStatus.Reject;
 
                 if(!isFirst)
@@ -138,7 +138,7 @@ namespace ConnectCore.TccpConnect
                 AbilityExchange();
                 DeviceInfoExchange(connectResult);
                 var readData = ReadData(TccpMessageType.Request);
-                var connectData = Core.SharedClass.Json.ToObject<dynamic>(readData.JsonData);
+                var connectData = SharedClass.Json.ToObject<dynamic>(readData.JsonData);
                 connectResult.ConnectStatus = ConnectResultStatus.Succeed;
                 connectResult.DeviceName = connectData.deviceName;
                 connectResult.BrandName = connectData.brandName;
@@ -218,7 +218,7 @@ namespace ConnectCore.TccpConnect
         /// <returns></returns>
         private bool CheckHeartbeatAbilities(string json)
         {
-            AbilitiesMessageModel abilitytty = Core.SharedClass.Json.ToObject<AbilitiesMessageModel>(json);
+            AbilitiesMessageModel abilitytty = SharedClass.Json.ToObject<AbilitiesMessageModel>(json);
 
             if (abilitytty == null || abilitytty.contents == null || abilitytty.contents.Count < 1)
             {
@@ -242,7 +242,7 @@ namespace ConnectCore.TccpConnect
                 Console.WriteLine(readData.JsonData);
             } while (readData.Operation[0] == 0x09 && readData.Operation[1] == 0x11); //协议是09-11..  第一个包不是Request链接请求包，这里获取不到链接所需要的IP，端口号;需要继续读取直到获取到链接请求的响应
            
-            var connectData = Core.SharedClass.Json.ToObject<dynamic>(readData.JsonData);
+            var connectData = SharedClass.Json.ToObject<dynamic>(readData.JsonData);
 
             connectResult.Port = connectData.port;
             connectResult.DeviceName = connectData.deviceName;

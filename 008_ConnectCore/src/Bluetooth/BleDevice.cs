@@ -1,11 +1,11 @@
 using System;
 
-namespace PcConnection.Services.DeviceDiscoveryService
+namespace ConnectCore.Bluetooth
 {
     /// <summary>
     /// BLE广播设备
     /// </summary>
-    class BleDevice
+    public class BleDevice
     {
         public ulong MacAddress { get; set; }
         public ulong BleAddress { get; set; }
