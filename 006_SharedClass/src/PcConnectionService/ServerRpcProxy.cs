@@ -1,6 +1,5 @@
 using PcConnectionService.GATT;
 using PcConnectionService.P2P;
-using SL.ThreadAsyncAwaitPrac;
 using SharedClass;
 using SharedClass.ProcessCallShared.Models;
 using SharedClass.RPC;
@@ -9,6 +8,7 @@ using System.Diagnostics;
 using System.IO.Pipes;
 using System.Security.AccessControl;
 using System.Security.Principal;
+using WiFiDirectStateInfo = SharedClass.RpcModels.WiFiDirectStateInfo;
 
 namespace PcConnectionService
 {

@@ -16,7 +16,7 @@ namespace PcConnectionService
         /// <summary>
         /// 发现新版本
         /// </summary>
-        public event Action DetectedNewVersion;
+        public event System.Action DetectedNewVersion;
 
 
         private readonly IHostApplicationLifetime hostApplicationLifetime;

@@ -282,10 +282,9 @@ public class GattService
     /// 用于发起蓝牙连接请求
     /// </summary>
     /// <param name="requestInfo">WIFI直连连接请求信息</param>
-    /// <param name="timeout">超时时间，单位ms</param>
+    /// <param name="timeout">超时时间，单位s</param>
     public bool StartConnectAdv(RequestConnectionPhoneModel requestInfo, int timeout)
     {
-        this.toPhoneHandler.InitConnect();
         StopAdvertising();
 
         // Restarting too soon after StopAdvertising can find the provider still in a non-Created
@@ -294,6 +293,7 @@ public class GattService
         bool result = StartAdvertising(requestInfo.TargetMac);
         if (result)
         {
+            this.toPhoneHandler.InitConnect();
             result = this.toPhoneHandler.GetConnectResult(timeout);
         }
         // Stopping right after the result arrives could cut off the phone before it finishes
