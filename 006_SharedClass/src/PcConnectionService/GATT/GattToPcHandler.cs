@@ -15,7 +15,7 @@ namespace PcConnectionService.GATT;
 public class GattToPcHandler
 {
     readonly Action<string> connectingRequest;
-    //分几次写入的请求先拼起来，直到是一个完整的 JSON
+    //长写入按偏移分几次到达，先拼起来，直到是一个完整的 JSON
     readonly List<byte> received = new();
     byte[] lastRequest = Array.Empty<byte>();
 
@@ -55,6 +55,8 @@ public class GattToPcHandler
             string? json = null;
             lock (received)
             {
+                if (request.Offset == 0)
+                    received.Clear();
                 received.AddRange(data);
                 var text = Encoding.UTF8.GetString(received.ToArray());
                 var connectResult = Json.ToObject<ConnectResult>(text);
