@@ -53,25 +53,33 @@ public class NfcService
         var channel = Utils.GetP2PChannel();
         if (proximityDevice == null)
             return channel;
-        if (publishedMessageId != -1)
+        try
         {
-            proximityDevice.StopPublishingMessage(publishedMessageId);
-            publishedMessageId = -1;
-        }
-        if (state.IsOpened)
-        {
-            //与 GATT 通知给手机的 Wi-Fi 直连参数相同
-            var json = Json.ToJson(new
+            if (publishedMessageId != -1)
             {
-                WiFiDirectService.Instance.Ssid,
-                WiFiDirectService.Instance.Password,
-                Protocol = 0,
-                Port = 13895,
-                Chanel = channel,
-                Bssid = state.Bssid.Replace("-", ":")
-            });
-            publishedMessageId = proximityDevice.PublishBinaryMessage("NDEF", CryptographicBuffer.CreateFromByteArray(GetNdefMessage(json)));
-            Log.Info("[NFC]publish:" + channel);
+                proximityDevice.StopPublishingMessage(publishedMessageId);
+                publishedMessageId = -1;
+            }
+            if (state.IsOpened)
+            {
+                //与 GATT 通知给手机的 Wi-Fi 直连参数相同
+                var json = Json.ToJson(new
+                {
+                    WiFiDirectService.Instance.Ssid,
+                    WiFiDirectService.Instance.Password,
+                    Protocol = 0,
+                    Port = 13895,
+                    Chanel = channel,
+                    Bssid = state.Bssid.Replace("-", ":")
+                });
+                publishedMessageId = proximityDevice.PublishBinaryMessage("NDEF", CryptographicBuffer.CreateFromByteArray(GetNdefMessage(json)));
+                Log.Info("[NFC]publish:" + channel);
+            }
+        }
+        catch (Exception ex)
+        {
+            //发布失败不影响返回信道
+            Log.Error("[NFC]publish:" + ex.Message);
         }
         return channel;
     }
