@@ -1,5 +1,4 @@
 using PcConnection.Services;
-using SharedWpfControl.MessageBox;
 using System;
 using System.IO;
 using System.IO.Pipes;
@@ -140,7 +139,7 @@ namespace PcConnection
             if (tccpClient != null)
             {
                 var data=        tccpClient.ConnectionResponse();
-                if (data.ConnectStatus == ConnectResultStatus.Success)
+                if (data.ConnectStatus == ConnectResultStatus.Succeed)
                 {
                     ConnectedDeviceHelper.Instance.UpdateRecentConnect(data.Mac);
                     ConnectComplete(tccpClient);

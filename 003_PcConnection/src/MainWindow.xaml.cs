@@ -5,7 +5,6 @@ using SharedClass;
 using System;
 using System.Windows;
 using PcConnection.Common;
-using SharedWpfControl.Services;
 
 namespace PcConnection
 {

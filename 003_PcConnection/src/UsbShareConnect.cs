@@ -10,7 +10,6 @@ using SharedClass.RPC;
 using System.Windows;
 using System.Threading.Tasks;
 using PcConnection.Common;
-using SharedWpfControl.MessageBox;
 
 namespace PcConnection
 {

@@ -1,6 +1,3 @@
-using ConnectCore.Common;
-using ConnectCore.UDP;
-
 namespace PcConnection.Common
 {
     /// <summary>

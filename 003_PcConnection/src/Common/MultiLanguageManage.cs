@@ -1,4 +1,3 @@
-using ConnectCore.Models;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

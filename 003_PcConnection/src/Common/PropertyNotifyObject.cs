@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 
 namespace PcConnection.Common
 {
@@ -40,6 +41,19 @@ namespace PcConnection.Common
             }
         }
 
+        /// <summary>
+        /// The calling property's name is the key, e.g. HasDevice's getter reads "HasDevice".
+        /// </summary>
+        protected T GetValue<T>([CallerMemberName] string propertyName = null)
+        {
+            return GetPropertyValue<T>(propertyName);
+        }
+
+        protected void SetValue<T>(T value, [CallerMemberName] string propertyName = null)
+        {
+            SetPropertyValue(propertyName, value);
+        }
+
         ~PropertyNotifyObject()
         {
             ClearProperty();
@@ -63,7 +77,7 @@ namespace PcConnection.Common
         /// <summary>
         /// A null or empty name tells WPF bindings that all properties changed.
         /// </summary>
-        public void OnPropertyChanged(string propertyName)
+        public void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }

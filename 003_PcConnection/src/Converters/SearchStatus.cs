@@ -8,14 +8,18 @@ namespace PcConnection.Converters
         /// <summary>
         /// 搜索中
         /// </summary>
-        Serching = 0,
+        Started = 0,
         /// <summary>
         /// 已暂停
         /// </summary>
-        Paused = 1,
+        Stopped = 1,
         /// <summary>
         /// 搜索失败
         /// </summary>
         Failed = 2,
+        /// <summary>
+        /// 未开始搜索
+        /// </summary>
+        Not = 3,
     }
 }

@@ -1,4 +1,5 @@
 using PcConnection.Common;
+using PcConnection.Converters;
 using PcConnection.ViewModels;
 using System;
 using System.Text;

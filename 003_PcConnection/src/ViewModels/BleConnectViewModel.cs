@@ -3,6 +3,7 @@ using ConnectCore.Bluetooth;
 using ConnectCore.TccpConnect;
 using Grpc.Core;
 using PcConnection.Common;
+using PcConnection.Converters;
 using PcConnection.Views;
 using SharedClass;
 using SharedClass.ProcessCallShared.Models;
@@ -16,7 +17,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using static SharedClass.RpcModels;
+using SharedClass.RpcModels;
 
 namespace PcConnection.ViewModels
 {
@@ -261,7 +262,7 @@ namespace PcConnection.ViewModels
             IsConnecting = false;
             // Accept records the device as recent, opens the wireless link and goes to the cast
             // view.
-            if (connectResult.ConnectResult.ConnectStatus == ConnectResultStatus.Accept)
+            if (connectResult.ConnectResult.ConnectStatus == ConnectResultStatus.Succeed)
             {
                 //记录这个设备
                 ConnectedDeviceHelper.Instance.UpdateRecentConnect(model.MacAddress);

@@ -42,6 +42,8 @@ namespace PcConnection.ViewModels
                 DeviceName = connectResult.DeviceName;
                 BrandName = connectResult.BrandName;
                 ClientRpcProxy.Instance.ConnectionDeviceModel.Name = DeviceName;
+                // The page is bound before the parameter arrives, so the names are announced here.
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(string.Empty));
             }
         }
 

@@ -44,6 +44,8 @@ namespace PcConnection.ViewModels
             // Both radios share one handler, so switching off either Wi-Fi or Bluetooth shows the
             // same message.
             ConnectCore.RadioManager.Instance.BluetoothStateChanged += Instance_WiFiStateChanged;
+            // Turns both radios on and starts watching them; not awaited, so startup goes on.
+            ConnectCore.RadioManager.Instance.InitAsync();
             Navigator.Navigation<BleConnectView>();
         }
 

@@ -1,7 +1,6 @@
 using ConnectCore;
 using ConnectCore.TccpConnect;
 using PcConnection.Common;
-using PcConnection.Controls;
 using QRCoder;
 using SharedClass;
 using SharedClass.RpcModels;
@@ -26,8 +25,8 @@ namespace PcConnection.ViewModels
         private QRCodeConnectManager connectManager;
         public bool IsScanCodeSuccess
         {
-            get => GetValue(x => x.IsScanCodeSuccess);
-            set => SetValue(x => x.IsScanCodeSuccess, value);
+            get => this.GetValue(x => x.IsScanCodeSuccess);
+            set => this.SetValue(x => x.IsScanCodeSuccess, value);
         }
 
         public BitmapImage QRImageSource { get; set; }
@@ -49,8 +48,8 @@ namespace PcConnection.ViewModels
         }
         public bool OpenP2pSuccess
         {
-            get => GetValue(x => x.OpenP2pSuccess);
-            set => SetValue(x => x.OpenP2pSuccess, value);
+            get => this.GetValue(x => x.OpenP2pSuccess);
+            set => this.SetValue(x => x.OpenP2pSuccess, value);
         }
 
         private void UpdateQRImage()
@@ -95,7 +94,7 @@ namespace PcConnection.ViewModels
             {
                 IsScanCodeSuccess = true;
             });
-            if (connectResult.ConnectStatus == ConnectResultStatus.OK)
+            if (connectResult.ConnectStatus == ConnectResultStatus.Succeed)
             {
                 if (ScreenLinkManager.Instance.Open(tccpClient, ScreenLinkManager.LinkTypes.Scan))
                 {

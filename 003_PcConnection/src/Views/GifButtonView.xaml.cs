@@ -71,6 +71,15 @@ namespace PcConnection.Views
         }
 
         /// <summary>
+        /// Asks the cast process to open or close its window; the check state follows its
+        /// CastWindowStateChanged report.
+        /// </summary>
+        private void MirroringButton_Click(object sender, RoutedEventArgs e)
+        {
+            SharedClass.RpcService.Instance.GetRpcService<SharedClass.RPC.ICastRpc>().ReopenMainScreen();
+        }
+
+        /// <summary>
         /// Plays the animation once per hover. It does not restart while a run is playing, or until
         /// the pointer leaves and enters again.
         /// </summary>

@@ -13,6 +13,15 @@ namespace PcConnection.Views
     {
         public static MainWindowStateManager Instance => m_Instance;
         static MainWindowStateManager m_Instance = new MainWindowStateManager();
+
+        /// <summary>
+        /// Named values for SetMainWindowState; both show the window (1).
+        /// </summary>
+        public static class State
+        {
+            public const int Default = 1;
+            public const int Normal = 1;
+        }
         private MainWindow mainWindow;
 
         public void Init(MainWindow _mainWindow)

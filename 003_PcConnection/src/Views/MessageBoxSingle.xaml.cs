@@ -83,6 +83,14 @@ namespace PcConnection.Views
             }
         }
 
+        /// <summary>
+        /// The box shows no image; the message goes to the main window's box.
+        /// </summary>
+        public static void Show(string message, MessageBoxImage image)
+        {
+            Show(message);
+        }
+
         private static void ShowMessage(string data,int type)
         {
             try
