@@ -1,5 +1,6 @@
 using PcConnection.Common;
 using PcConnection.Services;
+using PcConnection.Views;
 using WebPWrapper;
 using SharedClass;
 using System;
