@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using SL.CppInterface;
+using EVROLIN.CppInterface;
 
 namespace EVROLIN
 {

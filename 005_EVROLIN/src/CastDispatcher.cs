@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
 using PreviewCli;
-using SL.CppInterface;
-using SL.FilesTransfer;
-using SL.MirrorViews;
+using EVROLIN.CppInterface;
+using EVROLIN.FilesTransfer;
+using EVROLIN.MirrorViews;
 using SharedClass;
 
 namespace EVROLIN
@@ -76,7 +76,7 @@ namespace EVROLIN
             CastWindowManager.Instance.CloseAudio(id);
         }
 
-        private void StopAudioPlayer()
+        public void StopAudioPlayer()
         {
             if (AudioPlayer == null)
             {

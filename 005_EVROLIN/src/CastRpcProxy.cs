@@ -5,8 +5,8 @@ using System.Windows;
 using SharedClass;
 using SharedClass.RPC;
 using SharedClass.RpcModels;
-using SL.CppInterface;
-using SL.MirrorViews;
+using EVROLIN.CppInterface;
+using EVROLIN.MirrorViews;
 
 namespace EVROLIN
 {

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using PreviewCli;
-using SL.CppInterface;
+using EVROLIN.CppInterface;
 using EVROLIN.Views;
 
 namespace EVROLIN

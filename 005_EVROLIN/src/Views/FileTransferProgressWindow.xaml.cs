@@ -1,5 +1,5 @@
 using EVROLIN;
-using SL.CppInterface;
+using EVROLIN.CppInterface;
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;

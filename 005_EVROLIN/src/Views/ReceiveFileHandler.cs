@@ -1,6 +1,6 @@
 using HwndWindowWrapper;
-using SL.CppInterface;
-using SL.FilesTransfer;
+using EVROLIN.CppInterface;
+using EVROLIN.FilesTransfer;
 using System;
 using System.Collections.Generic;
 using System.IO;

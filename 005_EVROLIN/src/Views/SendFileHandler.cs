@@ -1,4 +1,4 @@
-using SL.CppInterface;
+using EVROLIN.CppInterface;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,5 +1,4 @@
 using System;
-using EVROLIN.ViewModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
