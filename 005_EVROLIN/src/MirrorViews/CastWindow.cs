@@ -243,7 +243,8 @@ namespace EVROLIN.MirrorViews
             base.OnClosed(e);
             preview.CloseViewProxy(previewHandle);
             preview.Dispose();
-            ProcessCallServerProxy.Instance.CastWindowStateChanged(false);
+            // The manager has dropped this window in base.OnClosed; false once none is left.
+            ProcessCallServerProxy.Instance.CastWindowStateChanged(CastWindowManager.Instance.HasWindow);
             if (isMainScreen)
             {
                 ProcessCallServerProxy.Instance.MainScreenStateChanged(false);

@@ -18,6 +18,8 @@ namespace EVROLIN.MirrorViews
 
         public ushort MainPort => mainVideo?.wPort ?? 0;
 
+        public bool HasWindow => windows.Count > 0;
+
         private CastWindowManager()
         {
             var listener = DependencyInjector.Retrieve<IMessageListener>();
