@@ -65,17 +65,8 @@ namespace ConnectCore.Bluetooth
             }
         }
 
-        private async void StartWatcher()
+        private void StartWatcher()
         {
-            try
-            {
-                // 扫描需要打开蓝牙，同时开始转发WiFi和蓝牙的开关状态
-                await RadioManager.Instance.InitAsync();
-            }
-            catch (Exception e)
-            {
-                Log.Error(e);
-            }
             try
             {
                 lock (lockObject)
