@@ -112,7 +112,7 @@ namespace PcConnection.Tests
             Assert.Contains(pcAbilities.Json["contents"], a => (string)a["servicename"] == "com.meldaria.heartbeat");
             Send(true, Op(0x11), new { time = 1 });
             Assert.True((bool)Read(false).Json["result"]);
-            Send(true, Op(0x05), new { port = 5555, deviceName = "Pixel", brandName = "Acme" });
+            Send(true, Op(0x05), new { port = 5555, deviceName = "Phone", brandName = "Acme" });
             Read(false);
         }
 
@@ -214,7 +214,7 @@ namespace PcConnection.Tests
             Assert.True(called);
             Assert.Equal("127.0.0.1", result.Ip);
             Assert.Equal(5555, result.Port);
-            Assert.Equal("Pixel", result.DeviceName);
+            Assert.Equal("Phone", result.DeviceName);
             Assert.Equal("Acme", result.BrandName);
             if (succeed)
             {
@@ -239,7 +239,7 @@ namespace PcConnection.Tests
             {
                 phone.Accept(client);
                 phone.Greet(heartbeat: false);
-                phone.Send(true, FakePhone.Op(0x05), new { deviceName = "Pixel", brandName = "Acme", mac = "AA:BB:CC:DD:EE:FF", isReset = true });
+                phone.Send(true, FakePhone.Op(0x05), new { deviceName = "Phone", brandName = "Acme", mac = "AA:BB:CC:DD:EE:FF", isReset = true });
                 var answer = phone.Read(false);
                 Assert.Equal(FakePhone.Op(0x05), answer.Op);
                 Assert.Equal(connectCheck, (int)answer.Json["connectCheck"]);

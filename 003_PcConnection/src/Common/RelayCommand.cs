@@ -48,8 +48,17 @@ namespace PcConnection.Common
             remove { CommandManager.RequerySuggested -= value; }
         }
 
-        public bool CanExecute(object parameter) => canExecute?.Invoke((T)parameter) ?? true;
+        /// <summary>
+        /// A parameter that is not a T (e.g. a removed list item's placeholder) can't execute.
+        /// </summary>
+        public bool CanExecute(object parameter) => parameter is T value && (canExecute?.Invoke(value) ?? true);
 
-        public void Execute(object parameter) => execute((T)parameter);
+        public void Execute(object parameter)
+        {
+            if (parameter is T value)
+            {
+                execute(value);
+            }
+        }
     }
 }

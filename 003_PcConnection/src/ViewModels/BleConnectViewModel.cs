@@ -260,7 +260,7 @@ namespace PcConnection.ViewModels
                 return StartConnect(model);
             });
             IsConnecting = false;
-            // Accept records the device as recent, opens the wireless link and goes to the cast
+            // Succeed records the device as recent, opens the wireless link and goes to the cast
             // view.
             if (connectResult.ConnectResult.ConnectStatus == ConnectResultStatus.Succeed)
             {
@@ -273,7 +273,7 @@ namespace PcConnection.ViewModels
             else
             {
                 Log.Info("蓝牙请求连接失败，关闭投屏窗口");
-                // On any non-accepted result, the service is told casting has stopped.
+                // On any other result, the service is told casting has stopped.
                 RpcService.Instance.GetRpcService<IServerRpc>()!.CastingStatusChanged(false);
                 // Refused shows the connection-timeout dialog; every other status marks the device
                 // as declined.

@@ -72,11 +72,12 @@ namespace EVROLIN.MirrorViews
 
         /// <summary>
         /// Closes the main screen's window if it is open, else opens it again on its stream. Called
-        /// over RPC, so it runs on the dispatcher.
+        /// over RPC, so it is queued to the dispatcher and the caller is answered at once: the
+        /// window reports its state back to the caller over RPC.
         /// </summary>
         public void OpenOrCloseMirrorWindow()
         {
-            Application.Current.Dispatcher.Invoke(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 if (mainVideo == null)
                 {
