@@ -10,6 +10,7 @@ namespace EVROLIN.CastViews
     /// </summary>
     public class CastAudio : IDisposable
     {
+        // The audio callback gives only the port; the format is assumed.
         private const int Frequency = 48000;
         private const int Channels = 2;
         private const int BitsPerSample = 16;

@@ -1,10 +1,12 @@
 using System;
+using System.Windows;
 using PreviewCli;
 
 namespace EVROLIN.CppInterface
 {
     /// <summary>
-    /// Hands the preview's mouse events (game mode) to the callback it was built with.
+    /// Hands the preview's mouse events (game mode) to the callback it was built with, on the
+    /// dispatcher: the SDK calls back on its own thread.
     /// </summary>
     public class MouseListener : IMouseListenerProxy
     {
@@ -17,7 +19,7 @@ namespace EVROLIN.CppInterface
 
         public override void OnMouseEvent(MouseEventType type, uint flag, int x, int y, short zDelta)
         {
-            callback(type, flag, x, y, zDelta);
+            Application.Current?.Dispatcher.BeginInvoke(() => callback(type, flag, x, y, zDelta));
         }
     }
 }

@@ -21,7 +21,8 @@ namespace EVROLIN.MirrorViews
     /// </summary>
     public class CastWindow : Window, ICastWindow, IGameKeyMap
     {
-        // UIBC message carrying one Android key code (a byte).
+        // UIBC message carrying one Android key code (a byte). The id is assumed: the first commit
+        // names only 4100 (GameKeymapEvent), and the SDK is stood in.
         private const int VirtualKeyMessage = 4097;
 
         private readonly TccpVideoProxy video;
@@ -58,6 +59,7 @@ namespace EVROLIN.MirrorViews
         {
             base.OnSourceInitialized(e);
             var hwnd = new WindowInteropHelper(this).Handle;
+            // The stream's address "<ip>:<port>" is assumed; the SDK is stood in.
             previewHandle = preview.SetupPreviewProxy($"{AppSettings.RemoteIp}:{video.wPort}", video.wWidth, video.wHeight, 0, 0, 0, hwnd);
             gameKeyMapHelper = new GameKeyMapHelper(new ScreenViewProxy
             {
@@ -143,8 +145,8 @@ namespace EVROLIN.MirrorViews
         }
 
         /// <summary>
-        /// sendShortcutType: 1 control center, 2 notification center, 3 screenshot (as the quick
-        /// menu sends it), 4 screen recording.
+        /// sendShortcutType: 3 screenshot as the quick menu sends it; 1 control center,
+        /// 2 notification center and 4 screen recording are assumed.
         /// </summary>
         private bool ApplyShortcutKey(ShortcutKeyModel keyModel)
         {
