@@ -21,8 +21,8 @@ namespace EVROLIN.MirrorViews
     /// </summary>
     public class CastWindow : Window, ICastWindow, IGameKeyMap
     {
-        // UIBC message carrying one Android key code (a byte). The id is assumed: the first commit
-        // names only 4100 (GameKeymapEvent), and the SDK is stood in.
+        // UIBC message carrying one Android key code (a byte). The id is assumed: the SDK's
+        // definitions are not in this tree, and GameKeyMapHelper names only 4100 (GameKeymapEvent).
         private const int VirtualKeyMessage = 4097;
 
         private readonly TccpVideoProxy video;
@@ -43,7 +43,9 @@ namespace EVROLIN.MirrorViews
             Background = Brushes.Black;
             AllowDrop = true;
             SetVideoSize(video.wWidth, video.wHeight);
-            manuView = new QuickManuView(isMainScreen) { VideoId = video.wPort };
+            // 重连: mode 0 and this window's own port as toPort are assumed; the SDK's definitions
+            // are not in this tree.
+            manuView = new QuickManuView(isMainScreen) { VideoId = video.wPort, SeparationAppCommand = () => preview.ReparentPreviewContentProxy(previewHandle, 0, video.wPort) };
         }
 
         /// <summary>
@@ -59,7 +61,7 @@ namespace EVROLIN.MirrorViews
         {
             base.OnSourceInitialized(e);
             var hwnd = new WindowInteropHelper(this).Handle;
-            // The stream's address "<ip>:<port>" is assumed; the SDK is stood in.
+            // The stream's address "<ip>:<port>" is assumed; the SDK's definitions are not in this tree.
             previewHandle = preview.SetupPreviewProxy($"{AppSettings.RemoteIp}:{video.wPort}", video.wWidth, video.wHeight, 0, 0, 0, hwnd);
             gameKeyMapHelper = new GameKeyMapHelper(new ScreenViewProxy
             {
