@@ -72,8 +72,6 @@ namespace EVROLIN
             {
                 StopGameKeyMapWnd();
             }
-            // IsOpen is only cleared when the background task sees the process exit, so right
-            // after a stop this check can still skip the start.
             if (!IsOpen && File.Exists(AppDomain.CurrentDomain.BaseDirectory + "GameKeyMap.exe"))
             {
                 // Only mode 1 grabs the mouse; mode 0 only launches the helper.
@@ -86,18 +84,23 @@ namespace EVROLIN
                 }
 
 
+                // Set before the launch, so a second request meanwhile starts no second helper.
+                IsOpen = true;
                 // Waits for the helper on a background task; when it exits the flags reset so game
-                // mode ends with it.
+                // mode ends with it, unless it was stopped or replaced meanwhile.
                 Task.Factory.StartNew(() =>
                 {
-                    process = Process.Start(AppDomain.CurrentDomain.BaseDirectory + "GameKeyMap.exe", $"{handler} {gameName} {mode}");
-                    job.AddProcess(process.Handle);
-                    IsOpen = true;
-                    process.WaitForExit();
-                    process?.Dispose();
-                    process = null;
-                    IsOpen = false;
-                    inputConvert.isGameMode = false;
+                    var started = Process.Start(AppDomain.CurrentDomain.BaseDirectory + "GameKeyMap.exe", $"{handler} {gameName} {mode}");
+                    process = started;
+                    job.AddProcess(started.Handle);
+                    started.WaitForExit();
+                    started.Dispose();
+                    if (process == started)
+                    {
+                        process = null;
+                        IsOpen = false;
+                        inputConvert.isGameMode = false;
+                    }
                 });
             }
         }
@@ -138,6 +141,7 @@ namespace EVROLIN
 
             process?.Kill();
             process = null;
+            IsOpen = false;
         }
 
         public string ReadIniValue(string Section, string Key)
@@ -168,6 +172,11 @@ namespace EVROLIN
                     if (inputConvert.LoadKeyMap(AppDomain.CurrentDomain.BaseDirectory + gameName + ".json"))
                     {
                         StartGameKeyMapWnd(handle, gameName, 1);
+                    }
+                    // Without a key map or a started helper game mode is off, and the IME stays on.
+                    if (!inputConvert.isGameMode)
+                    {
+                        return;
                     }
                     var screenControl = view.GetScreenView();
                     screenControl.Focus();

@@ -51,6 +51,9 @@ namespace EVROLIN.Views
                     else
                     {
                         var dropFilePath = model.DropFilePath;
+                        // OnTransferFinish opens the drop folder, kept like the other save folders
+                        // with a closing '\'.
+                        fileSharinSavePath = dropFilePath.TrimEnd('\\') + "\\";
                         dragComplete?.Invoke(1);
                         var tccpProxy = DependencyInjector.Retrieve<TccpProxy>();
                         // savePath is joined to file names by plain concatenation, so the drop
