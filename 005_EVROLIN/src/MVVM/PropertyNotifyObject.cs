@@ -30,12 +30,11 @@ namespace EVROLIN.MVVM
 
 
         /// <summary>
-        /// Compares references through object, so separately boxed value types always differ.
-        /// Setting 5 twice raises PropertyChanged twice.
+        /// Compares values with object.Equals, so setting 5 twice raises PropertyChanged once.
         /// </summary>
         public void SetPropertyValue<T>(string propertyName, T value)
         {
-            if (!_ValueDictionary.ContainsKey(propertyName) || _ValueDictionary[propertyName] != (object)value)
+            if (!_ValueDictionary.ContainsKey(propertyName) || !Equals(_ValueDictionary[propertyName], value))
             {
                 _ValueDictionary[propertyName] = value;
                 OnPropertyChanged(propertyName);

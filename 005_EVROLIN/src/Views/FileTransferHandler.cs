@@ -54,12 +54,12 @@ namespace EVROLIN.Views
             // window opens.
             if (TotalFileCount < 1) return;
             
+            OpenWindow(type);
+
             if (progress == 100)
             {
                 currentFileIndex++;
             }
-
-            OpenWindow(type);
 
 
             int index = currentFileIndex;

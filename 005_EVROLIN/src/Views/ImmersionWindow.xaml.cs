@@ -101,7 +101,8 @@ namespace EVROLIN.Views
             Owner.Activate();
         }
 
-        private bool isVisible;
+        // The bar is shown at once (Show, ImmersionWindow_Loaded), so it starts as visible.
+        private bool isVisible = true;
 
         /// <summary>
         /// Acts only when the state changes, so repeated polls don't marshal to the UI thread every

@@ -26,7 +26,7 @@ namespace EVROLIN.Views
             {
                 try
                 {
-                    System.IO.File.Create("LeadPageMarking");
+                    System.IO.File.Create("LeadPageMarking").Close();
                 }
                 catch
                 {

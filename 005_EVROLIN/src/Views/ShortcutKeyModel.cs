@@ -32,8 +32,8 @@ namespace EVROLIN.Views
 
         /// <summary>
         /// Flags are rendered through Enum.ToString. Shift|Alt with G gives "Alt, Shift", which
-        /// becomes "Alt+ Shift+G". Escape shows "ESC" regardless of modifiers, and a key with no
-        /// modifiers shows as "None+F8".
+        /// becomes "Alt+Shift+G". Escape shows "ESC" regardless of modifiers, and a key with no
+        /// modifiers shows alone, as "F8".
         /// </summary>
         public override string ToString()
         {
@@ -50,11 +50,11 @@ namespace EVROLIN.Views
             }
             if (Key == System.Windows.Input.Key.Escape)
                 return "ESC";
-            if (this.Modifiers == ModifierKeys.None && Key == null)
+            if (this.Modifiers == ModifierKeys.None)
             {
-                return "";
+                return Key == null ? "" : Key.ToString();
             }
-            return string.Format("{0}+{1}", Modifiers.ToString().Replace(',', '+').Replace("Control", "Ctrl"), Key);
+            return string.Format("{0}+{1}", Modifiers.ToString().Replace(", ", "+").Replace("Control", "Ctrl"), Key);
         }
     }
     /// <summary>
