@@ -45,9 +45,14 @@ namespace PcConnection
 
 
         /// <summary>
-        /// Builds each listening pipe for the callee. The ACL grants any authenticated user read,
-        /// write and new-instance rights, so a caller need not run under the same account as this
-        /// app.
+        /// Set once the first instance of the pipe exists; later instances join it.
+        /// </summary>
+        private bool pipeCreated;
+
+        /// <summary>
+        /// Builds each listening pipe for the callee. The ACL grants only the user this app runs as
+        /// read, write and new-instance rights, so callers run under the same account as this app;
+        /// the first instance fails if another process already holds the pipe name.
         /// </summary>
         private NamedPipeServerStream CreatNamedPipeServerStream(string pipName)
         {
@@ -57,8 +62,8 @@ namespace PcConnection
                 throw new PlatformNotSupportedException("Windows only");
             }
 
-            //authenticated user
-            var securityIdentifier = new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null);
+            //current user
+            var securityIdentifier = WindowsIdentity.GetCurrent().User;
 
 
             var pipeSecurity = new PipeSecurity();
@@ -74,7 +79,10 @@ namespace PcConnection
 
             // -1 allows the maximum number of server instances; 0, 0 leaves both buffer sizes to
             // the system.
-            return NamedPipeServerStreamAcl.Create(pipName, System.IO.Pipes.PipeDirection.InOut, -1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 0, 0, pipeSecurity);
+            var options = pipeCreated ? PipeOptions.Asynchronous : PipeOptions.Asynchronous | PipeOptions.FirstPipeInstance;
+            var pipe = NamedPipeServerStreamAcl.Create(pipName, System.IO.Pipes.PipeDirection.InOut, -1, PipeTransmissionMode.Byte, options, 0, 0, pipeSecurity);
+            pipeCreated = true;
+            return pipe;
         }
 
 
