@@ -69,8 +69,8 @@ namespace PcConnection.Common
             {
                 return StartupManager.LanguageCodeText;
             }
-            // "gu" and "id" both return "in" here, before the switch is reached.
-            List<string> cs2 = new List<string> { "gu", "id" };
+            // "id" returns "in" here, before the switch is reached.
+            List<string> cs2 = new List<string> { "id" };
             if (cs2.Contains(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName))
             {
                 return "in";
@@ -152,7 +152,7 @@ namespace PcConnection.Common
                     return "sq-rAL";
                 case "sw":
                     return "sw";
-                case "tig":
+                case "ti":
                     return "ti-rET";
                 case "id":
                     return "in";
