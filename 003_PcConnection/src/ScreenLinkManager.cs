@@ -72,6 +72,8 @@ namespace PcConnection
             if (File.Exists(StartupFileName))
             {
                 LastLinkType = linkType;
+                // Set before the launch is queued, so a second Open in the meantime is refused.
+                IsOpen = true;
                 Task.Factory.StartNew(() =>
                 {
                     // Viewer arguments are "mode address port". Mode is 2 for ADB links and 1 for
@@ -84,7 +86,6 @@ namespace PcConnection
 
                     // IsOpen stays true for the life of the viewer process. It drops back when the
                     // process exits, and that disposes the socket client.
-                    IsOpen = true;
                     process1 = new Process();
                     process1.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
                     process1.StartInfo.Arguments = $"{num} {ConnectIp} {tccpClient.ConnectResult.Port}";
@@ -169,18 +170,21 @@ namespace PcConnection
         private void IsOpenChanged()
         {
             IsOpenStatusChanges?.Invoke(isOpen);
+            // The task acts on the state and client of this transition, even if a later Open has
+            // changed them by the time it runs.
+            var open = isOpen;
+            var client = _tccpClient;
             Task.Factory.StartNew(() =>
             {
 
 
-                // Reads IsOpen afresh, which may have changed since this task was queued.
-                if (!IsOpen)
+                if (!open)
                 {
-                    _tccpClient?.Dispose();
-                    _tccpClient = null;
+                    client?.Dispose();
+                    System.Threading.Interlocked.CompareExchange(ref _tccpClient, null, client);
                 }
 
-                RpcService.Instance.GetRpcService<IServerRpc>().CastingStatusChanged(isOpen);
+                RpcService.Instance.GetRpcService<IServerRpc>().CastingStatusChanged(open);
             });
             if (isOpen)
             {
