@@ -9,6 +9,7 @@ using SharedClass;
 using SharedClass.ProcessCallShared.Models;
 using SharedClass.RPC;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace PcConnection.ViewModels
         /// Indexes models by Bluetooth MAC so repeated advertisements update one entry instead of
         /// adding duplicates.
         /// </summary>
-        Dictionary<UInt64, DeviceModel> DeviceDictionary = new Dictionary<ulong, DeviceModel>();
+        ConcurrentDictionary<UInt64, DeviceModel> DeviceDictionary = new ConcurrentDictionary<ulong, DeviceModel>();
         /// <summary>
         /// Starts the connection service first, then begins scanning at once.
         /// </summary>
@@ -68,17 +69,18 @@ namespace PcConnection.ViewModels
             {
                 HasDevice = true;
             }
-            if (DeviceDictionary.ContainsKey(device.MacAddress))
+            if (DeviceDictionary.TryGetValue(device.MacAddress, out var known))
             {
                 // A known device gets a fresh timestamp, so it stays valid for another 5 seconds.
-                DeviceDictionary[device.MacAddress].UpdateTime = DateTime.Now;
-                DeviceDictionary[device.MacAddress].UpdateValid();
-                DeviceDictionary[device.MacAddress].Name = device.Name;
+                known.UpdateTime = DateTime.Now;
+                known.UpdateValid();
+                known.Name = device.Name;
                 return;
             }
             //创建一个model
             DeviceModel model = new DeviceModel(device);
-            DeviceDictionary.Add(device.MacAddress, model);
+            if (!DeviceDictionary.TryAdd(device.MacAddress, model))
+                return;
             //扫描到加入列表
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -115,9 +117,9 @@ namespace PcConnection.ViewModels
         void StartSearch()
         {
             SearchState = SearchStatus.Started;
-            BleDiscovery.GetInstance().Start(OnDiscovered);
             DeviceList.Clear();
             DeviceDictionary.Clear();
+            BleDiscovery.GetInstance().Start(OnDiscovered);
             // A new timer is created on every start; StopSearch disposes the previous one.
             timer = new Timer(OnTimer, null, 5000, 1000);
         }
@@ -257,7 +259,16 @@ namespace PcConnection.ViewModels
             // Runs the blocking connect on a worker thread so the UI stays responsive.
             var connectResult = await Task.Factory.StartNew(() =>
             {
-                return StartConnect(model);
+                // A failure inside is treated like any other failed connect.
+                try
+                {
+                    return StartConnect(model);
+                }
+                catch (Exception ex)
+                {
+                    Log.Error(ex);
+                    return new TccpSocketClient();
+                }
             });
             IsConnecting = false;
             // Succeed records the device as recent, opens the wireless link and goes to the cast
