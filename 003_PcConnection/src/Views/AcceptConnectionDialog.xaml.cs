@@ -68,15 +68,27 @@ public partial class AcceptConnectionDialog
     /// <summary>
     /// Blocks the caller until the dialog closes, because Invoke is synchronous and ShowDialog is
     /// modal. A rejection or timeout always removes the remembered MAC, whatever the checkbox says.
+    /// A request that arrives while another dialog is open is refused and changes nothing.
     /// </summary>
     public static bool ShowWindow(ConnectResult connectionData)
     {
-        Application.Current.Dispatcher.Invoke(() => OnShowWindow(connectionData));
-        
-        var connected = dialogWindow.IsAccept;
+        AcceptConnectionDialog dialog = null;
+        Application.Current.Dispatcher.Invoke(() =>
+        {
+            if (dialogWindow is not null)
+                return;
+            OnShowWindow(connectionData);
+            // Cleared so the next pairing request can open a new dialog.
+            dialog = dialogWindow;
+            dialogWindow = null;
+        });
+        if (dialog is null)
+            return false;
+
+        var connected = dialog.IsAccept;
         if (connected)
         {
-            if (dialogWindow.IsRemember)
+            if (dialog.IsRemember)
             {
                 PcConnection.ViewModels.ConnectedDeviceHelper.Instance.AddRemember(connectionData.Mac);
             }
@@ -90,9 +102,6 @@ public partial class AcceptConnectionDialog
             PcConnection.ViewModels.ConnectedDeviceHelper.Instance.RemoveRemember(connectionData.Mac);
         }
 
-        // Cleared so the next pairing request can open a new dialog.
-        dialogWindow = null;
-        
         return connected;
     }
 
