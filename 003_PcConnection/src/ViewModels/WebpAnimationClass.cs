@@ -84,7 +84,9 @@ namespace PcConnection.ViewModels
                 var frames = webpObj.AnimLoad(filePath).ToList();
                 frames.ForEach(x =>
                 {
+                    var original = x.Bitmap;
                     x.Bitmap = ResizeImage(x.Bitmap, (int)(250 * DPIY), (int)(194 * DPIY));
+                    original.Dispose();
                 });
                 targetFrameList = frames;
             }
@@ -121,6 +123,7 @@ namespace PcConnection.ViewModels
             using (var memoryStream = new System.IO.MemoryStream())
             {
                 originalImage.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                memoryStream.Position = 0;
                 bitmapImage.BeginInit();
                 bitmapImage.StreamSource = memoryStream;
                 bitmapImage.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;

@@ -174,7 +174,9 @@ namespace PcConnection.Views
                      try
                      {
                          var opResult = SystemServiceClient.TurnOffHotspot(new TurnOffHotspotRequest());
-                         connectResult = opResult.Success;
+                         // A refused request to turn on counts as a failure even when the turn-off
+                         // succeeds, so the button is unchecked.
+                         connectResult = opResult.Success && !isOpen;
                      }
                      catch (Exception var)
                      {
@@ -197,7 +199,7 @@ namespace PcConnection.Views
              });
         }
 
-        private global::SystemService.SystemServiceClient systemServiceClient;
+        private static global::SystemService.SystemServiceClient systemServiceClient;
 
         /// <summary>
         /// 获取系统服务的RPC链接
@@ -205,7 +207,7 @@ namespace PcConnection.Views
         public global::SystemService.SystemServiceClient SystemServiceClient
         {
             // Created on first use and then reused for every later call to the local system
-            // service.
+            // service, by every view, so one channel stays open.
             get
             {
                 if (systemServiceClient is null)
@@ -262,6 +264,7 @@ namespace PcConnection.Views
             {
                 // 将System.Drawing.Bitmap保存到内存流
                 originalImage.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                memoryStream.Position = 0;
 
                 // 将内存流转换为System.Windows.Media.Imaging.BitmapImage
                 bitmapImage.BeginInit();

@@ -29,15 +29,14 @@ namespace PcConnection.Views
             {
                 var webpAniClass = DIService.GetService<IWebpAnimation>();
                 int currentFrame = 0;
-                // Frame count is read before the loaded flag is waited on, so it reflects the list
-                // at that moment, not after loading.
-                var frameCount = webpAniClass.webpFramesNFC.Count;
                 // Polls every 200 ms until the frames are loaded; this wait does not observe
                 // cancellation.
                 while (!webpAniClass.isFramesNFCLoaded)
                 {
                     Task.Delay(200).Wait();
                 }
+                // Frame count is read after the loaded flag is set, so it counts the complete list.
+                var frameCount = webpAniClass.webpFramesNFC.Count;
                 while (!AnimationCTS.IsCancellationRequested)
                 {
                     // Wraps to frame 0 after the last frame so the animation loops.
