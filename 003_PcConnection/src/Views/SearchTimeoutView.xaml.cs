@@ -26,14 +26,14 @@ namespace PcConnection.Views
                 Paragraph paragraph = new Paragraph();
                 if (string.IsNullOrWhiteSpace(linktext))
                 {
-                    Run run = new Run() { Text = linktext, Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF3C6CFB")) };
+                    Run run = new Run() { Text = text, Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF3C6CFB")) };
                     paragraph.Inlines.Add(run);
                 }
                 else
                 {
-                    // The link text is used as a regex pattern, so the text is split around it;
-                    // sp[0] is the text before the link and sp[1] the text after.
-                    var sp = System.Text.RegularExpressions.Regex.Split(text, linktext);
+                    // The text is split around the link text, taken literally; sp[0] is the text
+                    // before the link and sp[1] the text after.
+                    var sp = System.Text.RegularExpressions.Regex.Split(text, System.Text.RegularExpressions.Regex.Escape(linktext));
                     if (!string.IsNullOrEmpty(sp[0]))
                     {
                         Run run = new Run() { Text = sp[0], Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#A6000000")) };
