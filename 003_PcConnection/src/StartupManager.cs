@@ -64,7 +64,7 @@ namespace PcConnection
 
         /// <summary>
         /// A running service whose pipe is absent is killed, every copy of it, and a fresh one is
-        /// started. Start failures are ignored.
+        /// started. Start failures are logged.
         /// </summary>
         public static void OpenPcConnectionService()
         {
@@ -98,8 +98,9 @@ namespace PcConnection
             {
                 Process.Start(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "PcConnectionService.exe", "");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error(ex);
             }
         }
 

@@ -21,10 +21,13 @@ namespace PcConnection
         /// </summary>
         public static void Run(string ip)
         {
-            if (connectTask.Contains(ip))
-                return;
+            lock (connectTask)
+            {
+                if (connectTask.Contains(ip))
+                    return;
 
-            connectTask.Add(ip);
+                connectTask.Add(ip);
+            }
             Task.Run(() =>
             {
                 UsbShareConnect connect = new UsbShareConnect();
@@ -33,7 +36,8 @@ namespace PcConnection
                 {
                     // Removed after Start returns, whatever the outcome, so a later notification
                     // can retry the same address.
-                    connectTask.Remove(ip);
+                    lock (connectTask)
+                        connectTask.Remove(ip);
                 }
                 catch { }
 

@@ -34,7 +34,7 @@ namespace PcConnection.Common
         public void SetPropertyValue<T>(string propertyName, T value)
         {
             // The first set of a name always raises PropertyChanged.
-            if (_ValueDictionary.ContainsKey(propertyName) == false || _ValueDictionary[propertyName] != (object)value)
+            if (_ValueDictionary.ContainsKey(propertyName) == false || !Equals(_ValueDictionary[propertyName], value))
             {
                 _ValueDictionary[propertyName] = value;
                 OnPropertyChanged(propertyName);

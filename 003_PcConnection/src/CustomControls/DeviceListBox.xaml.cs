@@ -49,14 +49,13 @@ namespace PcConnection.CustomControls
 
         void RightScroll()
         {
-            // Moves by two item widths, for example 2 × 220 = 440 px. The ScrollCount property is
-            // not used here.
-            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + ItemWidth * 2);
+            // Moves by ScrollCount item widths, for example 2 × 220 = 440 px.
+            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + ItemWidth * ScrollCount);
         }
 
         void LeftScroll()
         {
-            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset - ItemWidth * 2);
+            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset - ItemWidth * ScrollCount);
         }
 
         public bool CanLeftScroll

@@ -33,6 +33,8 @@ namespace PcConnection.FormatTextStyle
             catch 
             {
                 run1.Text = value;
+                run2.Text = "";
+                run3.Text = "";
             }
         }
     }

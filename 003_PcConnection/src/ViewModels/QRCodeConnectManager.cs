@@ -62,11 +62,12 @@ namespace PcConnection.ViewModels
                     Task.Delay(100).Wait();
                     p2p = RpcService.Instance.GetRpcService<SharedClass.RPC.IServerRpc>().GetWiFiDirectState();
                 }
-                // If the service still returns nothing, it is launched and asked once more.
+                // If the service still returns nothing, it is launched and asked once more; with no
+                // answer then either, an empty state is used, as at construction.
                 if (p2p == null)
                 {
                     StartupManager.OpenPcConnectionService();
-                    p2p = RpcService.Instance.GetRpcService<SharedClass.RPC.IServerRpc>().GetWiFiDirectState();
+                    p2p = RpcService.Instance.GetRpcService<SharedClass.RPC.IServerRpc>().GetWiFiDirectState() ?? new WiFiDirectStateInfo();
                 }
                 if (CheckP2PEquals(p2p))
                 {

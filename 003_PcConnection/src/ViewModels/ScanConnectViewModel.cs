@@ -110,6 +110,7 @@ namespace PcConnection.ViewModels
                     return;
                 }
             }
+            tccpClient.Dispose();
             IsScanCodeSuccess = false;
         }
 

@@ -114,9 +114,12 @@ namespace PcConnection.Views
                 }
                 inMessageBox.SetContent(data);
             }
-            catch
+            catch (Exception ex)
             {
-
+                SharedClass.Log.Error(ex);
+                // A box that never came up must not block later messages.
+                if (inMessageBox != null && !inMessageBox.IsVisible)
+                    inMessageBox = null;
             }
         }
 
