@@ -23,12 +23,13 @@ namespace SharedClass.ProcessCallShared
 
         public string Read()
         {
-            // At end of stream ReadByte returns -1, giving a negative length.
-            int len = pipeStream.ReadByte() * 256;
-            len += pipeStream.ReadByte();
+            // ReadExactly waits for bytes that arrive in several chunks and throws EndOfStreamException
+            // when the peer closes the pipe first.
+            byte[] header = new byte[2];
+            pipeStream.ReadExactly(header, 0, 2);
+            int len = header[0] * 256 + header[1];
             byte[] inBuffer = new byte[len];
-            // A single Read may return fewer bytes than requested.
-            pipeStream.Read(inBuffer, 0, len);
+            pipeStream.ReadExactly(inBuffer, 0, len);
             string returnString = streamEncoding.GetString(inBuffer);
             return returnString;
         }
