@@ -194,7 +194,7 @@ namespace PcConnectionService
             {
                 SharedClass.Log.Info("[Update]Start downloading new version :" + updateModel.Version);
 
-                var responseStream = await httpClient.GetStreamAsync(updateModel.DownloadLink);
+                using var responseStream = await httpClient.GetStreamAsync(updateModel.DownloadLink);
 
                 if (!Directory.Exists(NewVersionSavePath))
                 {
@@ -308,6 +308,7 @@ namespace PcConnectionService
                     return "sq-rAL";
                 case "sw":
                     return "sw";
+                case "ti":
                 case "tig":
                     return "ti-rET";
                 case "id":

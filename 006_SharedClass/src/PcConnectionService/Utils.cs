@@ -108,8 +108,9 @@ namespace PcConnectionService
                 try
                 {
                     Log.Info($"Get fnNfbdWirelessInit result");
-                    nfbdWirelessInitResult = fnNfbdWirelessInit() == 0;
-                    Log.Info($"fnNfbdWirelessInit() = " + fnNfbdWirelessInit().ToString());
+                    int initResult = fnNfbdWirelessInit();
+                    nfbdWirelessInitResult = initResult == 0;
+                    Log.Info($"fnNfbdWirelessInit() = " + initResult.ToString());
                 }
                 catch (Exception ex)
                 {

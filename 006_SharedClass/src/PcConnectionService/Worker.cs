@@ -90,6 +90,8 @@ namespace PcConnectionService
         }
         public override void Dispose()
         {
+            timer.Dispose();
+            networkTimer.Dispose();
             base.Dispose();
         }
         public override Task StopAsync(CancellationToken cancellationToken)

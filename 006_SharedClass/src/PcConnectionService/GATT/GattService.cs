@@ -36,8 +36,9 @@ public class GattService
     {
         // The returned task is not awaited, so initialization runs concurrently with the rest of
         // the constructor and the handlers below can be used before the GATT server exists or
-        // advertising has started.
-        InitAsync().ConfigureAwait(false);//优先阻塞执行,防止程序启动后还没执行完毕就进行了调用
+        // advertising has started. A fault in it is logged.
+        //不阻塞:ServerRpcProxy 构造完才注册 IServerRpc 管道,PcConnection 见不到管道会结束本服务
+        InitAsync().ContinueWith(t => Log.Error("[GattService]init", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         toPcHandler = new(OnGattConnectingRequest);
         toPhoneHandler = new();
     }
@@ -321,9 +322,12 @@ public class GattService
         {
             result = StartAdvertising_1(targetMac, canRestartBluetooth);
         }
-        catch { }
-        // Any exception from the start path is swallowed and reported only as Aborted; the log
-        // line below is written whether or not advertising started.
+        catch (Exception ex)
+        {
+            Log.Error("[StartAdvertising]", ex);
+        }
+        // Any exception from the start path is logged and reported as Aborted; the log line below
+        // is written whether or not advertising started.
         CurrentAdvertisementStatus = result ? AdvertisementStatus.Opened : AdvertisementStatus.Aborted;
         Log.Info("start advertising to target MAC success.");
         return result;

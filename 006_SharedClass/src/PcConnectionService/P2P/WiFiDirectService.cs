@@ -295,15 +295,16 @@ public class WiFiDirectService : IDisposable
             try
             {
                 Log.Info("Start p2p...");
-                // Exceptions from Start are swallowed. p2pIsStarted and GoModel then stay
+                // Exceptions from Start are logged. p2pIsStarted and GoModel then stay
                 // unchanged, and the log reports failure.
                 _publisher.Start();
                 //Set the flag to indicate that the hotspot has been enabled
                 p2pIsStarted = true;
                 currentWiFiDirectStateInfo.GoModel = channel;
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Error("Start p2p", ex);
             }
         }
         finally
@@ -330,8 +331,9 @@ public class WiFiDirectService : IDisposable
                     _publisher.Stop();
                 p2pIsStarted = false;
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Error("Stop p2p", ex);
             }
         }
         finally
