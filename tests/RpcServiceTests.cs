@@ -3,6 +3,8 @@ using SharedClass.ProcessCallShared.Models;
 using SharedClass.RPC;
 using SharedClass.RpcModels;
 using System.Diagnostics;
+using System.IO.Pipes;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -95,6 +97,33 @@ namespace PcConnection.Tests
             Assert.False(blocked.IsCompleted);
             FakeServerCallee.Instance.Release.Set();
             await blocked.WaitAsync(System.TimeSpan.FromSeconds(5));
+        }
+
+        [Fact]
+        public async Task ReplyThatArrivesInTwoPiecesIsReadWhole()
+        {
+            // The app's side of IAppRpc, answering with the reply frame split in two writes.
+            using var pipe = new NamedPipeServerStream("IAppRpc-8b1c5b9e", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+            var callee = Task.Run(async () =>
+            {
+                await pipe.WaitForConnectionAsync();
+                var header = new byte[2];
+                await pipe.ReadExactlyAsync(header);
+                await pipe.ReadExactlyAsync(new byte[header[0] * 256 + header[1]]);
+                var body = Encoding.Unicode.GetBytes("{\"MethodName\":\"GetConnectionDeviceModel\",\"Data\":{\"Name\":\"Pixel 8\",\"HasMouseButton\":false}}");
+                await pipe.WriteAsync(new byte[] { (byte)(body.Length / 256), (byte)(body.Length & 255) });
+                await pipe.WriteAsync(body, 0, 20);
+                await pipe.FlushAsync();
+                await Task.Delay(300);
+                await pipe.WriteAsync(body, 20, body.Length - 20);
+                await pipe.FlushAsync();
+            });
+
+            var model = await Task.Run(() => RpcService.Instance.GetRpcService<IAppRpc>().GetConnectionDeviceModel());
+            await callee;
+
+            Assert.Equal("Pixel 8", model.Name);
+            Assert.False(model.HasMouseButton);
         }
     }
 }
