@@ -1,6 +1,8 @@
 using SharedClass;
 using SharedClass.RPC;
 using System;
+using System.Diagnostics;
+using System.Linq;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading;
@@ -15,7 +17,7 @@ namespace ConnectCore.TccpConnect
     {
         /// <summary>
         /// Blocks the caller for up to timeout milliseconds (default 9000); the first attempt to
-        /// finish wins and the other is cancelled.
+        /// finish without a fault wins and the other is cancelled.
         /// </summary>
         public static TccpSocketClient CreateConnectedClient(ConnectTypes connectType, string ip, int timeout = 9000)
         {
@@ -30,13 +32,24 @@ namespace ConnectCore.TccpConnect
 
             // WaitAny returns -1 on timeout; a task that finished with null still counts as the
             // winner.
+            var watch = Stopwatch.StartNew();
             var index = Task.WaitAny(task, timeout);
 
-            // Cancels the losing attempt; a task that has already connected keeps its client,
-            // which is not disposed here.
-            tokenSource.Cancel();
+            // A faulted attempt does not win; the other one goes on for the rest of the timeout.
+            if (index != -1 && task[index].IsFaulted)
+            {
+                Log.Error(task[index].Exception);
+                index = Task.WaitAny(new[] { task[1 - index] }, Math.Max(0, timeout - (int)watch.ElapsedMilliseconds)) == 0 ? 1 - index : -1;
+            }
 
-            if (index == 0 || index == 1)
+            // Cancels the losing attempt; a client it still connects is disposed once it returns.
+            tokenSource.Cancel();
+            foreach (var loser in task.Where((t, i) => i != index))
+            {
+                loser.ContinueWith(t => t.Result?.Dispose(), TaskContinuationOptions.OnlyOnRanToCompletion);
+            }
+
+            if ((index == 0 || index == 1) && !task[index].IsFaulted)
             {
                 return task[index].Result;
             }
@@ -152,10 +165,9 @@ namespace ConnectCore.TccpConnect
         /// </summary>
         public static TccpSocketClient GetTccpConnect(NsdScanResult nsdScanResult)
         {
+            var tcpClient = new TcpClient();
             try
             {
-                var tcpClient = new TcpClient();
-
                 tcpClient.Connect(nsdScanResult.Ip, nsdScanResult.Port);
                 var socket = new TccpSocketClient(tcpClient, nsdScanResult.Ip, ConnectTypes.QRConnect);
 
@@ -163,7 +175,7 @@ namespace ConnectCore.TccpConnect
             }
             catch (Exception)
             {
-
+                tcpClient.Dispose();
             }
             return null;
         }
