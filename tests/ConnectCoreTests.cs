@@ -58,7 +58,11 @@ namespace PcConnection.Tests
             stream.ReadTimeout = 10000;
         }
 
-        public void Send(bool request, byte[] op, object json)
+        /// <summary>
+        /// Writes one frame; with piece above 0 it goes out in pieces of that many bytes with a pause
+        /// between, as a frame split across TCP segments.
+        /// </summary>
+        public void Send(bool request, byte[] op, object json, int piece = 0)
         {
             var body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(json));
             int head = request ? 14 : 18;
@@ -78,11 +82,21 @@ namespace PcConnection.Tests
             }
             body.CopyTo(frame, 9 + head);
             frame[^1] = Crc8(frame.AsSpan(9, head + body.Length));
-            stream.Write(frame);
+            if (piece == 0)
+            {
+                stream.Write(frame);
+                return;
+            }
+            for (int at = 0; at < frame.Length; at += piece)
+            {
+                stream.Write(frame.AsSpan(at, Math.Min(piece, frame.Length - at)));
+                Task.Delay(100).Wait();
+            }
         }
 
         /// <summary>
-        /// Reads one frame the PC wrote, checks its header, length and CRC, and gives its operation and JSON.
+        /// Reads one frame the PC wrote, checks its header, length, response code (200, big-endian like
+        /// the length) and CRC, and gives its operation and JSON.
         /// </summary>
         public (byte[] Op, JToken Json) Read(bool request)
         {
@@ -91,6 +105,7 @@ namespace PcConnection.Tests
             int length = BinaryPrimitives.ReadInt32BigEndian(header.AsSpan(5));
             var body = ReadExactly(length);
             Assert.Equal(Crc8(body.AsSpan(0, length - 1)), body[length - 1]);
+            Assert.True(request || BinaryPrimitives.ReadInt32BigEndian(body) == 200, "response code");
             int head = request ? 14 : 18;
             var text = Encoding.UTF8.GetString(body, head, length - 1 - head);
             return (request ? body[0..2] : body[6..8], text.Length == 0 ? null : JToken.Parse(text));
@@ -185,9 +200,10 @@ namespace PcConnection.Tests
     public class ConnectCoreTests
     {
         [Theory]
-        [InlineData(1, true)]
-        [InlineData(0, false)]
-        public async Task PcAsksAndThePhoneAnswersConnectCheck(int connectCheck, bool succeed)
+        [InlineData(1, true, 0)]
+        [InlineData(0, false, 0)]
+        [InlineData(1, true, 7)]
+        public async Task PcAsksAndThePhoneAnswersConnectCheck(int connectCheck, bool succeed, int piece)
         {
             using var phone = new FakePhone(8613);
             var client = TccpSocket.CreateConnectedClient(ConnectTypes.QRConnect, "127.0.0.1", 5000);
@@ -199,7 +215,8 @@ namespace PcConnection.Tests
                 var request = phone.Read(true);
                 Assert.Equal(FakePhone.Op(0x05), request.Op);
                 Assert.Equal(Dns.GetHostName(), (string)request.Json["hostname"]);
-                phone.Send(false, FakePhone.Op(0x05), new { connectCheck });
+                // piece 7: the answer arrives split inside its length, fixed fields and JSON.
+                phone.Send(false, FakePhone.Op(0x05), new { connectCheck }, piece);
                 // No heartbeat ability: the PC ends the session with the disconnect request.
                 var disconnect = phone.Read(true);
                 Assert.Equal(FakePhone.Op(0x08), disconnect.Op);
@@ -262,6 +279,30 @@ namespace PcConnection.Tests
             Assert.Equal(connectCheck == 1 ? ConnectResultStatus.Succeed : ConnectResultStatus.Failed, result.ConnectStatus);
             Assert.Equal("AA:BB:CC:DD:EE:FF", result.Mac);
             Assert.Equal(consent == null ? null : "AA:BB:CC:DD:EE:FF", askedMac);
+        }
+
+        /// <summary>
+        /// A phone request the PC cannot take in (here without isReset) ends the session unanswered
+        /// and is not reported as a success.
+        /// </summary>
+        [Fact]
+        public async Task PhoneRequestThePcCannotReadIsNotReportedAsSucceed()
+        {
+            using var phone = new FakePhone(8613);
+            var client = TccpSocket.CreateConnectedClient(ConnectTypes.UsbShare, "127.0.0.1", 5000);
+            Assert.NotNull(client);
+            var phoneSide = Task.Run(() =>
+            {
+                phone.Accept(client);
+                phone.Greet(heartbeat: false);
+                phone.Send(true, FakePhone.Op(0x05), new { deviceName = "Phone", brandName = "Acme", mac = "AA:BB:CC:DD:EE:FF" });
+                Assert.True(phone.ClosedByPc());
+            });
+
+            var result = client.ConnectionResponse();
+            await phoneSide.WaitAsync(TimeSpan.FromSeconds(20));
+
+            Assert.Equal(ConnectResultStatus.Failed, result.ConnectStatus);
         }
 
         [Fact]

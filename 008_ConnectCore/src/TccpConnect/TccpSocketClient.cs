@@ -33,7 +33,7 @@ namespace ConnectCore.TccpConnect
         private static bool? IsNetworkOrder;
 
         private bool isDispose = false;
-        private static object lockObject = new object();
+        private object lockObject = new object();
 
 
         public TccpSocketClient(TcpClient _tcpClient, string _ip, ConnectTypes _connectType)
@@ -207,7 +207,7 @@ namespace ConnectCore.TccpConnect
             catch (Exception e)
             {
                 SharedClass.Log.Error(e);
-
+                ConnectResult.ConnectStatus = ConnectResultStatus.Failed;
                 Dispose();
 
                 return ConnectResult;
@@ -436,18 +436,18 @@ namespace ConnectCore.TccpConnect
             if (dataLength < 1)
                 throw new Exception("Socket Exception");
             TccpMessageData tccpData = new TccpMessageData { Operation = new byte[2] };
-            networkStream.Read(tccpData.Operation, 0, 2);
+            networkStream.ReadExactly(tccpData.Operation, 0, 2);
 
             byte[] buffer = new byte[4];
-            networkStream.Read(buffer, 0, buffer.Length);
+            networkStream.ReadExactly(buffer, 0, buffer.Length);
 
             if (readType == TccpMessageType.Response) //响应 有4字节扩展字段
             {
                 buffer = new byte[4];
-                networkStream.Read(buffer, 0, buffer.Length);
+                networkStream.ReadExactly(buffer, 0, buffer.Length);
             }
             buffer = new byte[8];
-            networkStream.Read(buffer, 0, buffer.Length);
+            networkStream.ReadExactly(buffer, 0, buffer.Length);
 
 
             //dataLength - 头 - 校验码 通过的头是包含功能码 主命令 总长度
@@ -458,7 +458,7 @@ namespace ConnectCore.TccpConnect
             }
 
             byte[] jsonBytes = new byte[jsonLength];
-            networkStream.Read(jsonBytes, 0, jsonBytes.Length);
+            networkStream.ReadExactly(jsonBytes, 0, jsonBytes.Length);
 
             tccpData.JsonData = Encoding.UTF8.GetString(jsonBytes, 0, jsonBytes.Length);
             networkStream.ReadByte();
@@ -515,9 +515,9 @@ namespace ConnectCore.TccpConnect
             else
             {
                 if (IsNetworkOrder != true)
-                    msgGenTime[0] = 0xC8;
-                else
                     msgGenTime[3] = 0xC8;
+                else
+                    msgGenTime[0] = 0xC8;
             }
 
             if (writeType == TccpMessageType.Response)
@@ -554,10 +554,10 @@ namespace ConnectCore.TccpConnect
         private int ReadMessageHeader(NetworkStream networkStream)
         {
             byte[] tccpAndTypeBytes = new byte[5];
-            networkStream.Read(tccpAndTypeBytes, 0, 5);
+            networkStream.ReadExactly(tccpAndTypeBytes, 0, 5);
 
             byte[] lengthBytes = new byte[4];
-            networkStream.Read(lengthBytes, 0, 4);
+            networkStream.ReadExactly(lengthBytes, 0, 4);
             return IPAddress.HostToNetworkOrder(BitConverter.ToInt32(lengthBytes, 0));
         }
 

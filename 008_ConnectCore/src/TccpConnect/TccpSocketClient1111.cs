@@ -166,7 +166,7 @@ namespace ConnectCore.TccpConnect
             }
             catch(Exception ex)
             {
-                
+                connectResult.ConnectStatus = ConnectResultStatus.Failed;
             }
             finally
             {
@@ -312,26 +312,26 @@ namespace ConnectCore.TccpConnect
 
             TccpMessageData tccpData = new TccpMessageData();
             tccpData.Operation = new byte[2];
-            // Only the payload is read through ReadPayload. These fixed header reads take whatever
-            // a single Read call returns, so they assume the bytes have already arrived.
-            networkStream.Read(tccpData.Operation, 0, 2);
+            // The fixed header fields are read whole, however the bytes arrive; the payload is read
+            // through ReadPayload.
+            networkStream.ReadExactly(tccpData.Operation, 0, 2);
 
             #region  包头
 
             //和请求包区分开 %%%%
             byte[] prefix1 = new byte[4];
-            networkStream.Read(prefix1, 0, prefix1.Length);
+            networkStream.ReadExactly(prefix1, 0, prefix1.Length);
 
             // A response has a second four-byte block after the first one. Skipping it here keeps
             // the timestamp and payload reads aligned.
             if (readType == TccpMessageType.Response)
             {
                 prefix1 = new byte[4];
-                networkStream.Read(prefix1, 0, prefix1.Length);
+                networkStream.ReadExactly(prefix1, 0, prefix1.Length);
             }
 
             byte[] timeStamp = new byte[8];
-            networkStream.Read(timeStamp, 0, timeStamp.Length);
+            networkStream.ReadExactly(timeStamp, 0, timeStamp.Length);
             #endregion
 
             // Ten bytes of the fourteen are the fixed operation, prefix and timestamp fields, and
@@ -431,16 +431,15 @@ namespace ConnectCore.TccpConnect
             }
             else
             {
-                // The response code 200 is written into the first four bytes. The byte it lands in
-                // depends on the same byte-order flag, so on the wire it reads as the 32-bit value
-                // 200 in either order.
+                // The response code 200 is written into the first four bytes, in the same byte
+                // order as the length and timestamp, so on the wire it reads as the 32-bit value 200.
                 if (!IsNetworkOrder.GetValueOrDefault())
                 {
-                    headerBytes[0] = 200;
+                    headerBytes[3] = 200;
                 }
                 else
                 {
-                    headerBytes[3] = 200;
+                    headerBytes[0] = 200;
                 }
             }
 
@@ -493,10 +492,10 @@ namespace ConnectCore.TccpConnect
         {
             //TCCP + ch(1)
             byte[] prefix = new byte[5];
-            networkStream.Read(prefix, 0, 5);
+            networkStream.ReadExactly(prefix, 0, 5);
 
             byte[] lengthbyte = new byte[4];
-            networkStream.Read(lengthbyte, 0, 4);
+            networkStream.ReadExactly(lengthbyte, 0, 4);
             int length = BitConverter.ToInt32(lengthbyte, 0);
 
             // GetNetworkOrder always returns false, so the length is always swapped from
