@@ -47,16 +47,18 @@ namespace RootService
             catch (Exception e)
             {
                 LogUtil.logger.Error($"GRPCService_Start--{e}");
+                server?.ShutdownAsync().Wait();
+                throw;
             }
         }
 
-        protected override async void OnStop()
+        protected override void OnStop()
         {
             LogUtil.logger.Info($"WelnoTor OnStop");
             LogUtil.logger.Info($"GRPCService_Shutdown");
             try
             {
-                await server.ShutdownAsync();
+                server.ShutdownAsync().Wait();
             }
             catch (Exception e)
             {

@@ -11,7 +11,7 @@ namespace WelnoTor.Util
 
         public static void FilterOutDebugLevelLog()
         {
-            logger.Logger.IsEnabledFor(Level.Info);
+            ((log4net.Repository.Hierarchy.Logger)logger.Logger).Level = Level.Info;
         }
     }
 }

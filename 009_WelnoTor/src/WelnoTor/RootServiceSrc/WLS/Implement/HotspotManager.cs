@@ -112,6 +112,8 @@ namespace WelnoTor.RootServiceSrc.WLS.Implement
             newP.Start();
             //等待进程结束
             newP.WaitForExit();
+            //释放进程句柄
+            newP.Dispose();
         }
     }
 }
