@@ -22,10 +22,10 @@ namespace ContextMenuInstaller
                 string fileName = "RegAsm.exe";
                 string regAsmFilePath;
 
-                // Takes only the first subfolder the file system lists under Framework64, whatever
-                // its version; if it has no RegAsm.exe, or there are no subfolders, the copy
+                // Takes the newest version subfolder under Framework64 (the highest name, e.g.
+                // v4.0.30319); if it has no RegAsm.exe, or there are no subfolders, the copy
                 // beside this installer is used.
-                DirectoryInfo dir = new DirectoryInfo(dir4).GetDirectories().FirstOrDefault();
+                DirectoryInfo dir = new DirectoryInfo(dir4).GetDirectories().OrderByDescending(d => d.Name).FirstOrDefault();
 
 
                 if (dir != null)
@@ -73,6 +73,8 @@ namespace ContextMenuInstaller
                     process.OutputDataReceived += Process_OutputDataReceived;
                     process.ErrorDataReceived += Process_OutputDataReceived;
                     process.Start();
+                    process.BeginOutputReadLine();
+                    process.BeginErrorReadLine();
                     process.WaitForExit();
 
                     // Deletes only the names found in this installer's own folder, so files added
@@ -151,6 +153,8 @@ namespace ContextMenuInstaller
                     process.OutputDataReceived += Process_OutputDataReceived;
                     process.ErrorDataReceived += Process_OutputDataReceived;
                     process.Start();
+                    process.BeginOutputReadLine();
+                    process.BeginErrorReadLine();
                     process.WaitForExit();
 
                     File.WriteAllText(Path.Combine(parentInfo.Parent.FullName, "InstantTransferSign"), "1");
@@ -158,9 +162,10 @@ namespace ContextMenuInstaller
             }
             catch (Exception e)
             {
-                // Any failure is only printed, so the process still exits normally and callers
-                // cannot tell success from failure by exit code.
+                // Any failure is printed and ends the process with exit code 1, so callers can
+                // tell a failed setup from a finished one.
                 Console.WriteLine(e.ToString());
+                Environment.ExitCode = 1;
             }
 
         }
