@@ -277,12 +277,14 @@ namespace PreviewCli
         public unsafe IntPtr SetupPreviewProxy(string streamNetAddr, int nWidth, int nHeight, int nFrequency, int nChannels, int nBitsPerSample, IntPtr pParent)
         {
             // Copies the managed string into an unmanaged, null-terminated UTF-16 buffer so the
-            // native side can read it as a wide-character pointer.
+            // native side can read it as a wide-character pointer; the native side keeps its own
+            // copy, so the buffer is freed once SetupPreview returns.
             IntPtr address = Marshal.StringToHGlobalUni(streamNetAddr);
             // The returned value is an opaque native preview handle. Pass it unchanged to the
             // other Proxy methods of this class. pParent is passed through as the parent window
             // handle.
             IntPtr handle = (IntPtr)Module1.SetupPreview((char*)address.ToPointer(), nWidth, nHeight, nFrequency, nChannels, nBitsPerSample, (HWND__*)pParent.ToPointer());
+            Marshal.FreeHGlobal(address);
             return handle;
         }
 
