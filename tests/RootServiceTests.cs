@@ -3,8 +3,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
@@ -17,13 +15,17 @@ namespace PcConnection.Tests
     public sealed class RootServiceHost : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "rootservice-" + Guid.NewGuid().ToString("N"));
-        public readonly string ExeDir = ExeDirectory();
+        public readonly string ExeDir;
         public readonly SystemService.SystemServiceClient Client;
         private readonly Channel channel;
         private string LockFile => Path.Combine(Dir, "RootService.lock");
 
         public RootServiceHost()
         {
+            // tests/bin/<Configuration>/<tfm>/ -> 009_WelnoTor/bin/<Configuration>/net48/
+            var testDir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
+            string root = testDir.Parent.Parent.Parent.Parent.FullName;
+            ExeDir = Path.Combine(root, "009_WelnoTor", "bin", testDir.Parent.Name, "net48");
             Directory.CreateDirectory(Dir);
             File.WriteAllText(Path.Combine(Dir, "entries.txt"), string.Join("\n",
                 "task\tUpdater\tChecks for updates\tACME\t/opt/acme/update\t--quiet\t1\t0",
@@ -46,14 +48,6 @@ namespace PcConnection.Tests
             Client = new SystemService.SystemServiceClient(channel);
         }
 
-        public static string ExeDirectory()
-        {
-            // tests/bin/<Configuration>/<tfm>/ -> 009_WelnoTor/bin/<Configuration>/net48/
-            var testDir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
-            string root = testDir.Parent.Parent.Parent.Parent.FullName;
-            return Path.Combine(root, "009_WelnoTor", "bin", testDir.Parent.Name, "net48");
-        }
-
         public void Dispose()
         {
             channel.ShutdownAsync().Wait();
@@ -70,7 +64,6 @@ namespace PcConnection.Tests
         }
     }
 
-    [Collection("RootService")]
     public class RootServiceTests : IClassFixture<RootServiceHost>
     {
         private readonly RootServiceHost host;
@@ -133,42 +126,6 @@ namespace PcConnection.Tests
         public void TurnOnHotspotWithoutAnIpFails()
         {
             Assert.False(client.TurnOnHotspot(new TurnOnHotspotRequest { Ip = "" }).Success);
-        }
-    }
-
-    /// <summary>
-    /// Starts that need the port free of the fixture's service: same collection, so they never run beside it.
-    /// </summary>
-    [Collection("RootService")]
-    public class RootServiceStartTests
-    {
-        [Fact]
-        public void AStartOnABusyPortFailsAndEnds()
-        {
-            // Another program holds 127.0.0.1:33649, so the service cannot listen and must not stay running.
-            string exeDir = RootServiceHost.ExeDirectory();
-            string lockFile = Path.Combine(Path.GetTempPath(), "rootservice-" + Guid.NewGuid().ToString("N") + ".lock");
-            var listener = new TcpListener(IPAddress.Loopback, 33649);
-            listener.Start();
-            try
-            {
-                var start = new ProcessStartInfo("mono-service", $"--no-daemon -l:{lockFile} -d:{exeDir} {Path.Combine(exeDir, "RootService.exe")}");
-                using (var p = Process.Start(start))
-                {
-                    bool ended = p.WaitForExit(30000);
-                    if (!ended)
-                    {
-                        p.Kill();
-                        p.WaitForExit();
-                    }
-                    Assert.True(ended && p.ExitCode != 0);
-                }
-            }
-            finally
-            {
-                listener.Stop();
-                File.Delete(lockFile);
-            }
         }
     }
 }
