@@ -31,7 +31,7 @@ namespace PcConnectionService
         /// <returns></returns>
         NamedPipeServerStream CreatNamedPipeServerStream(string name)
         {
-            var securityIdentifier = new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null);
+            var securityIdentifier = WindowsIdentity.GetCurrent().User;
             var ps = new PipeSecurity();
             var pr = new PipeAccessRule(securityIdentifier, PipeAccessRights.ReadData | PipeAccessRights.WriteData |
                               PipeAccessRights.CreateNewInstance | PipeAccessRights.ReadExtendedAttributes |
