@@ -44,9 +44,8 @@ namespace EVROLIN
         /// </summary>
         public static string GetLanResourcesName()
         {
-            // Checked before the switch, so Gujarati gets "in" and the "gu" case below is never
-            // reached.
-            if ((new[] { "gu", "id" }).Contains(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)) // 兼容古吉拉特语
+            // Checked before the switch, so Indonesian gets "in"; Gujarati goes on to the "gu" case.
+            if ((new[] { "id" }).Contains(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName))
             {
                 return "in";
             }
@@ -126,7 +125,8 @@ namespace EVROLIN
                 case "sw":
                     return "sw";
                 // TwoLetterISOLanguageName yields a three-letter code when no two-letter code
-                // exists, hence "tig", "tzm" and "fil".
+                // exists, hence "tzm" and "fil"; Tigrinya has "ti".
+                case "ti":
                 case "tig":
                     return "ti-rET";
                 case "id":
