@@ -22,10 +22,10 @@ namespace PcConnection.Tests
 
         public RootServiceHost()
         {
-            // tests/bin/<Configuration>/<tfm>/ -> 009_WelnoTor/bin/<Configuration>/net48/
+            // tests/bin/<Configuration>/<tfm>/ -> RootService/bin/<Configuration>/net48/
             var testDir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
             string root = testDir.Parent.Parent.Parent.Parent.FullName;
-            ExeDir = Path.Combine(root, "009_WelnoTor", "bin", testDir.Parent.Name, "net48");
+            ExeDir = Path.Combine(root, "RootService", "bin", testDir.Parent.Name, "net48");
             Directory.CreateDirectory(Dir);
             File.WriteAllText(Path.Combine(Dir, "entries.txt"), string.Join("\n",
                 "task\tUpdater\tChecks for updates\tACME\t/opt/acme/update\t--quiet\t1\t0",
