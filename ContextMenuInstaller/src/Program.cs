@@ -17,7 +17,7 @@ namespace ContextMenuInstaller
             try
             {
                 //目录
-                string dir4 = @"C:\Windows\Microsoft.NET\Framework64";
+                string frameworkDir = @"C:\Windows\Microsoft.NET\Framework64";
                 //文件名
                 string fileName = "RegAsm.exe";
                 string regAsmFilePath;
@@ -25,7 +25,7 @@ namespace ContextMenuInstaller
                 // Takes the newest version subfolder under Framework64 (the highest name, e.g.
                 // v4.0.30319); if it has no RegAsm.exe, or there are no subfolders, the copy
                 // beside this installer is used.
-                DirectoryInfo dir = new DirectoryInfo(dir4).GetDirectories().OrderByDescending(d => d.Name).FirstOrDefault();
+                DirectoryInfo dir = new DirectoryInfo(frameworkDir).GetDirectories().OrderByDescending(d => d.Name).FirstOrDefault();
 
 
                 if (dir != null)
