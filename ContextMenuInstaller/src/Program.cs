@@ -46,7 +46,7 @@ namespace ContextMenuInstaller
                 RegistryKey myKey = Registry.LocalMachine;
                 // Needs write access to HKLM, so the process must run elevated; the key is created
                 // on first install so the SetValue calls below have a target.
-                RegistryKey ransferRegKey = myKey.OpenSubKey(InstantTransferRegPath, true) ?? myKey.CreateSubKey(InstantTransferRegPath, true);
+                RegistryKey transferRegKey = myKey.OpenSubKey(InstantTransferRegPath, true) ?? myKey.CreateSubKey(InstantTransferRegPath, true);
                 // Opened but never created, so on install a missing Run key makes the SetValue
                 // below throw and the outer catch ends setup after the files are already copied.
                 RegistryKey autoRunKey = myKey.OpenSubKey(InstantTransferAutoRunPath, true);
@@ -88,17 +88,17 @@ namespace ContextMenuInstaller
                     // it exists only after every install step succeeded.
                     File.Delete(Path.Combine(parentInfo.Parent.FullName, "InstantTransferSign"));
 
-                    if (ransferRegKey != null)
+                    if (transferRegKey != null)
                     {
                         // The value name is spelled "InstantTranfer" here and on install; both
                         // must change together or uninstall will leave the value behind.
-                        if (ransferRegKey.GetValue("InstantTranfer") != null)
+                        if (transferRegKey.GetValue("InstantTranfer") != null)
                         {
-                            ransferRegKey.DeleteValue("InstantTranfer");
+                            transferRegKey.DeleteValue("InstantTranfer");
                         }
-                        if (ransferRegKey.GetValue("ShellExDir") != null)
+                        if (transferRegKey.GetValue("ShellExDir") != null)
                         {
-                            ransferRegKey.DeleteValue("ShellExDir");
+                            transferRegKey.DeleteValue("ShellExDir");
                         }
                     }
                     if (autoRunKey != null)
@@ -132,8 +132,8 @@ namespace ContextMenuInstaller
                     });
 
 
-                    ransferRegKey.SetValue("InstantTranfer", Path.Combine(parentInfo.FullName, @"launcher.exe"));
-                    ransferRegKey.SetValue("ShellExDir", AppDomain.CurrentDomain.BaseDirectory);
+                    transferRegKey.SetValue("InstantTranfer", Path.Combine(parentInfo.FullName, @"launcher.exe"));
+                    transferRegKey.SetValue("ShellExDir", AppDomain.CurrentDomain.BaseDirectory);
                     autoRunKey.SetValue("launchTransfer", Path.Combine(parentInfo.FullName, "launcher.exe"));
                     // The launcher and Config are started before the shell extension is registered
                     // and do not wait for it.
