@@ -49,7 +49,7 @@ namespace EVROLIN.Views
 
         public void Window_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (AppType == 4)
+            if (AppType == (int)EVROLIN.AppType.APP_TYPE_GAME)
             {
                 gameKeyMapWnd.Window_PreviewKeyDown(sender, e);
             }
@@ -57,7 +57,7 @@ namespace EVROLIN.Views
 
         public void Window_PreviewKeyUp(object sender, KeyEventArgs e)
         {
-            if (AppType == 4)
+            if (AppType == (int)EVROLIN.AppType.APP_TYPE_GAME)
             {
                 gameKeyMapWnd.Window_PreviewKeyUp(sender, e);
             }
@@ -67,7 +67,7 @@ namespace EVROLIN.Views
         {
             // Leaving AppType 4 stops the key-map window. AppType is set before that stop, and the
             // new content is passed on in every case.
-            if (displayContent.appType != 4)
+            if (displayContent.appType != (int)EVROLIN.AppType.APP_TYPE_GAME)
             {
                 this.AppType = displayContent.appType;
                 gameKeyMapWnd.StopGameKeyMapWnd();
