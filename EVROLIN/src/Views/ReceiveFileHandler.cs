@@ -29,7 +29,7 @@ namespace EVROLIN.Views
             // and select from these names.
             DownloadFileNames = new List<string>();
             currentType = requestInfos.type;
-            if (requestInfos.type == 1)
+            if (requestInfos.type == (int)FileTransferRequestInfo.DataType.INPUT_DATA_TYPE_TRANSFER_TO_DRAG)
             {
                 // Scheduled on the current synchronization context, so the drag runs on the
                 // calling thread. dragComplete gets 2 when nothing was dropped and 1 when
@@ -208,7 +208,7 @@ namespace EVROLIN.Views
                     
                     SwiftCopyCompleteWindow.ShowWindow(DownloadFileNames, currentType, true);
                 }
-                else if (currentType == 3)
+                else if (currentType == (int)FileTransferRequestInfo.DataType.INPUT_DATA_TYPE_TRANSFER_TO_PC)
                 {
                     SwiftCopyCompleteWindow.ShowWindow(DownloadFileNames, currentType, true);
 
