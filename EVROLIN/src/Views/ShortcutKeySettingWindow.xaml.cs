@@ -161,9 +161,7 @@ namespace EVROLIN.Views
         }
         void OnSelectedChanged()
         {
-            var _isEditModel = this.listBox.SelectedIndex != -1;
-
-            OnEditModelChanged(_isEditModel);
+            OnEditModelChanged(this.listBox.SelectedIndex != -1);
         }
         /// <summary>
         /// The helper is created once per edit session. Making the list unfocusable stops captured
