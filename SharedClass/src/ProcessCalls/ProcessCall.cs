@@ -3,7 +3,7 @@ namespace SharedClass.ProcessCalls
     /// <summary>
     /// Holds no members.
     /// </summary>
-    public class ProcessCall_1
+    public class ProcessCall
     {
 
     }
