@@ -320,7 +320,7 @@ public class GattService
         var result = false;
         try
         {
-            result = StartAdvertising_1(targetMac, canRestartBluetooth);
+            result = StartAdvertisingCore(targetMac, canRestartBluetooth);
         }
         catch (Exception ex)
         {
@@ -332,7 +332,7 @@ public class GattService
         Log.Info("start advertising to target MAC success.");
         return result;
     }
-    bool StartAdvertising_1(ulong targetMac, bool canRestartBluetooth = true)
+    bool StartAdvertisingCore(ulong targetMac, bool canRestartBluetooth = true)
     {
         // At most two rounds of up to five attempts each; the second round only runs after the
         // radio has been switched off and on again.
