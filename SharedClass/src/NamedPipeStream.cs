@@ -23,8 +23,7 @@ namespace SharedClass
             int len = header[0] * 256 + header[1];
             byte[] inBuffer = new byte[len];
             pipeStream.ReadExactly(inBuffer, 0, len);
-            string returnString = streamEncoding.GetString(inBuffer);
-            return returnString;
+            return streamEncoding.GetString(inBuffer);
         }
 
         public bool Write(string outString)

@@ -120,7 +120,7 @@ public class GattService
         if (bluetoothRadio == null) { Log.Error($"Bluetooth device not found!"); return; }
         if (bluetoothRadio.State == RadioState.On)
         {
-            var r = await bluetoothRadio.SetStateAsync(RadioState.Off);
+            await bluetoothRadio.SetStateAsync(RadioState.Off);
             // Gives the adapter time to power down before it is switched on again.
             await Task.Delay(500);
         }

@@ -17,8 +17,7 @@ namespace SharedClass.RPC
         /// </summary>
         public HotspotModel OpenHotspot()
         {
-            var data = RpcCall<HotspotModel>();
-            return data;
+            return RpcCall<HotspotModel>();
         }
 
         public void ReopenMainScreen()

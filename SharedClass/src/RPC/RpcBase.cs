@@ -12,15 +12,13 @@ namespace SharedClass.RPC
         //无返回底层调用
         public object RpcCall(object data = null, [CallerMemberName] string methodName = null, int timeout = 500)
         {
-            var result = RpcService.RpcCall<object>(Id, methodName, timeout, data);
-            return result;
+            return RpcService.RpcCall<object>(Id, methodName, timeout, data);
         }
 
         //主要底层调用
         public T RpcCall<T>(object data = null, [CallerMemberName] string methodName = null, int timeout = 500) where T : class
         {
-            var result = RpcService.RpcCall<T>(Id, methodName, timeout, data);
-            return result;
+            return RpcService.RpcCall<T>(Id, methodName, timeout, data);
         }
     }
 }
