@@ -35,7 +35,7 @@ namespace SharedClass
                 // The header holds at most 65535, so longer messages are cut to that many bytes.
                 if (len > UInt16.MaxValue)
                 {
-                    len = (int)UInt16.MaxValue;
+                    len = UInt16.MaxValue;
                 }
                 // 300 is sent as 300/256 = 1 and 300&255 = 44.
                 pipeStream.WriteByte((byte)(len / 256));

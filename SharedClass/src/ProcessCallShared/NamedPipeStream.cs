@@ -42,7 +42,7 @@ namespace SharedClass.ProcessCallShared
                 // Longer messages are cut to 65535 bytes.
                 if (len > UInt16.MaxValue)
                 {
-                    len = (int)UInt16.MaxValue;
+                    len = UInt16.MaxValue;
                 }
                 // High byte is len/256, low byte is len&255.
                 pipeStream.WriteByte((byte)(len / 256));
