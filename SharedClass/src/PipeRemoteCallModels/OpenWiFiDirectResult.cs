@@ -10,6 +10,6 @@ namespace SharedClass.PipeRemoteCallModels
 
         public string Password { get; set; }
 
-        public int Port { get; set; } = 8999;
+        public int Port { get; set; } = WiFiDirectInfo._Port;
     }
 }
