@@ -23,8 +23,7 @@ namespace SharedClass
             int len = header[0] * 256 + header[1];
             byte[] inBuffer = new byte[len];
             pipeStream.ReadExactly(inBuffer, 0, len);
-            string returnString = streamEncoding.GetString(inBuffer);
-            return returnString;
+            return streamEncoding.GetString(inBuffer);
         }
 
         public bool Write(string outString)
@@ -36,7 +35,7 @@ namespace SharedClass
                 // The header holds at most 65535, so longer messages are cut to that many bytes.
                 if (len > UInt16.MaxValue)
                 {
-                    len = (int)UInt16.MaxValue;
+                    len = UInt16.MaxValue;
                 }
                 // 300 is sent as 300/256 = 1 and 300&255 = 44.
                 pipeStream.WriteByte((byte)(len / 256));

@@ -30,8 +30,7 @@ namespace SharedClass.ProcessCallShared
             int len = header[0] * 256 + header[1];
             byte[] inBuffer = new byte[len];
             pipeStream.ReadExactly(inBuffer, 0, len);
-            string returnString = streamEncoding.GetString(inBuffer);
-            return returnString;
+            return streamEncoding.GetString(inBuffer);
         }
 
         public bool Write(string outString)
@@ -43,7 +42,7 @@ namespace SharedClass.ProcessCallShared
                 // Longer messages are cut to 65535 bytes.
                 if (len > UInt16.MaxValue)
                 {
-                    len = (int)UInt16.MaxValue;
+                    len = UInt16.MaxValue;
                 }
                 // High byte is len/256, low byte is len&255.
                 pipeStream.WriteByte((byte)(len / 256));
