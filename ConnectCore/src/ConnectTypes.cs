@@ -1,7 +1,7 @@
 namespace ConnectCore
 {
     /// <summary>
-    /// 连接方式，NsdScan_1 按它选择 mDNS TXT 的 type 值
+    /// 连接方式，NsdScanner 按它选择 mDNS TXT 的 type 值
     /// </summary>
     public enum ConnectTypes
     {

@@ -125,7 +125,7 @@ namespace ConnectCore.TccpConnect
 
         private static async Task<TccpSocketClient> NsdScanConnect(CancellationToken token, ConnectTypes _type)
         {
-            NsdScan_1 nsdScan = new NsdScan_1(_type);
+            NsdScanner nsdScan = new NsdScanner(_type);
             NsdScanResult nsdScanResult = null;
             while (!token.IsCancellationRequested)
             {

@@ -10,7 +10,7 @@ namespace ConnectCore.TccpConnect
     /// Looks up the phone's _tccp._tcp service over mDNS and keeps the first matching answer that
     /// has both an address and a port.
     /// </summary>
-    class NsdScan_1
+    class NsdScanner
     {
         /// <summary>
         /// The first TXT string must equal exactly one of these values, for example "type=16" for
@@ -26,7 +26,7 @@ namespace ConnectCore.TccpConnect
         MulticastService mdns;
         ServiceDiscovery sd;
         NsdScanResult nsdScanResult;
-        public NsdScan_1(ConnectTypes connectType)
+        public NsdScanner(ConnectTypes connectType)
         {
             // Connection types not listed leave scanType null, so no answer will match.
             switch (connectType)
