@@ -13,7 +13,7 @@ namespace ConnectCore.TccpConnect
     /// <summary>
     /// 与安卓端通信的连接端核心类
     /// </summary>
-    public class TccpSocketClient1111 : IDisposable
+    public class TccpSocketClientWithoutHeartbeat : IDisposable
     {
         /// <summary>
         /// TCP客户端连接对象
@@ -38,7 +38,7 @@ namespace ConnectCore.TccpConnect
         /// </summary>
         /// <param name="_tcpClient"></param>
         /// <param name="_ip"></param>
-        public TccpSocketClient1111(TcpClient _tcpClient, string _ip)
+        public TccpSocketClientWithoutHeartbeat(TcpClient _tcpClient, string _ip)
         {
             tcpClient = _tcpClient;
             networkStream = tcpClient.GetStream();
