@@ -569,7 +569,7 @@ namespace ConnectCore.TccpConnect
                 num ^= buffer[i];
                 for (int index = 0; index < 8; ++index)
                 {
-                    if (((int)num & 128) != 0)
+                    if ((num & 128) != 0)
                     {
                         num <<= 1;
                         num ^= 7;

@@ -392,10 +392,10 @@ namespace ConnectCore.TccpConnect
             byte[] jsonbyte = Encoding.UTF8.GetBytes(tccpData.JsonData);
             // A request carries 2 operation bytes, 4 prefix bytes and an 8-byte timestamp, which
             // makes 14. A response adds a four-byte block that holds the response code, making 18.
-            int preLength = ((int)writeType == 0 ? 14 : 18);
+            int preLength = (writeType == TccpMessageType.Request ? 14 : 18);
             byte[] headerBytes = new byte[9];
             //前缀
-            if ((int)writeType == 0)
+            if (writeType == TccpMessageType.Request)
             {
                 headerBytes[0] = 84;
                 headerBytes[1] = 67;
@@ -424,7 +424,7 @@ namespace ConnectCore.TccpConnect
 
             headerBytes = new byte[preLength + jsonbyte.Length];
             //操作码
-            if ((int)writeType == 0)
+            if (writeType == TccpMessageType.Request)
             {
                 headerBytes[0] = tccpData.Operation[0];
                 headerBytes[1] = tccpData.Operation[1];
@@ -457,7 +457,7 @@ namespace ConnectCore.TccpConnect
 
             //时间戳
 
-            int timestampStartIndex = ((int)writeType == 0) ? 6 : 10;
+            int timestampStartIndex = (writeType == TccpMessageType.Request) ? 6 : 10;
             var timespan = DateTime.Now.Ticks - startTimestamp;
             byte[] tsByte = BitConverter.GetBytes(timespan);
 
