@@ -563,22 +563,22 @@ namespace ConnectCore.TccpConnect
 
         public byte CRC8(byte[] buffer)
         {
-            byte num = byte.MinValue;
+            byte crc = byte.MinValue;
             for (int i = 0; i < buffer.Length; ++i)
             {
-                num ^= buffer[i];
+                crc ^= buffer[i];
                 for (int index = 0; index < 8; ++index)
                 {
-                    if ((num & 128) != 0)
+                    if ((crc & 128) != 0)
                     {
-                        num <<= 1;
-                        num ^= 7;
+                        crc <<= 1;
+                        crc ^= 7;
                     }
                     else
-                        num <<= 1;
+                        crc <<= 1;
                 }
             }
-            return num;
+            return crc;
         }
 
         private bool GetNetworkOrder()

@@ -218,14 +218,14 @@ namespace ConnectCore.TccpConnect
         /// <returns></returns>
         private bool CheckHeartbeatAbilities(string json)
         {
-            AbilitiesMessageModel abilitytty = SharedClass.Json.ToObject<AbilitiesMessageModel>(json);
+            AbilitiesMessageModel abilitiesMessage = SharedClass.Json.ToObject<AbilitiesMessageModel>(json);
 
-            if (abilitytty == null || abilitytty.contents == null || abilitytty.contents.Count < 1)
+            if (abilitiesMessage == null || abilitiesMessage.contents == null || abilitiesMessage.contents.Count < 1)
             {
                 return false;
             }
 
-            return abilitytty.contents.Exists(x => x.servicename == "com.meldaria.heartbeat");
+            return abilitiesMessage.contents.Exists(x => x.servicename == "com.meldaria.heartbeat");
         }
        
         /// <summary>
