@@ -111,8 +111,7 @@ namespace ConnectCore.TccpConnect
                     // Direct connections always use port 8613; a refused connection is retried
                     // after the next 100 ms delay.
                     tcpClient.Connect(ip, 8613);
-                    var socket = new TccpSocketClient(tcpClient, ip, connectType);
-                    return socket;
+                    return new TccpSocketClient(tcpClient, ip, connectType);
                 }
                 catch
                 {
@@ -145,8 +144,7 @@ namespace ConnectCore.TccpConnect
                     {
                         tcpClient.Connect(nsdScanResult.Ip, nsdScanResult.Port);
                         nsdScan.Dispose();
-                        var socket = new TccpSocketClient(tcpClient, nsdScanResult.Ip, _type);
-                        return socket;
+                        return new TccpSocketClient(tcpClient, nsdScanResult.Ip, _type);
                     }
                     catch
                     {
@@ -169,9 +167,7 @@ namespace ConnectCore.TccpConnect
             try
             {
                 tcpClient.Connect(nsdScanResult.Ip, nsdScanResult.Port);
-                var socket = new TccpSocketClient(tcpClient, nsdScanResult.Ip, ConnectTypes.QRConnect);
-
-                return socket;
+                return new TccpSocketClient(tcpClient, nsdScanResult.Ip, ConnectTypes.QRConnect);
             }
             catch (Exception)
             {
