@@ -6,7 +6,7 @@ namespace WelnoTor.RootServiceSrc.WLS
     {
         private static WLSWorkSpace _instance = null;
         // 静态只读的对象，用于线程安全的初始化
-        private static readonly object obj = new object();
+        private static readonly object lockObject = new object();
         private HotspotManager hotspotManager = null;
         public static WLSWorkSpace Instance
         {
@@ -14,7 +14,7 @@ namespace WelnoTor.RootServiceSrc.WLS
             {
                 if (_instance == null)
                 {
-                    lock (obj)
+                    lock (lockObject)
                     {
                         if (_instance == null)
                         {
