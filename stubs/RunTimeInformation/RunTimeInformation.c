@@ -1,5 +1,5 @@
 /*
- * Stand-in for the native RunTimeInformation.dll of the Windows host (009 PCManagerWorkSpace.cs), which lists
+ * Stand-in for the native RunTimeInformation.dll of the Windows host (RootService PCManagerWorkSpace.cs), which lists
  * the PC's startup tasks, services and registry Run entries and switches them on or off.
  * Built with gcc into libRunTimeInformation.so, which Mono finds for [DllImport("RunTimeInformation.dll")].
  * The entries come from a text file: $RUNTIMEINFORMATION_FILE, else RunTimeInformation.txt beside this library.
