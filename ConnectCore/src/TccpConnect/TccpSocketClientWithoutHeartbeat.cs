@@ -13,7 +13,7 @@ namespace ConnectCore.TccpConnect
     /// <summary>
     /// 与安卓端通信的连接端核心类
     /// </summary>
-    public class TccpSocketClient1111 : IDisposable
+    public class TccpSocketClientWithoutHeartbeat : IDisposable
     {
         /// <summary>
         /// TCP客户端连接对象
@@ -38,7 +38,7 @@ namespace ConnectCore.TccpConnect
         /// </summary>
         /// <param name="_tcpClient"></param>
         /// <param name="_ip"></param>
-        public TccpSocketClient1111(TcpClient _tcpClient, string _ip)
+        public TccpSocketClientWithoutHeartbeat(TcpClient _tcpClient, string _ip)
         {
             tcpClient = _tcpClient;
             networkStream = tcpClient.GetStream();
@@ -218,14 +218,14 @@ namespace ConnectCore.TccpConnect
         /// <returns></returns>
         private bool CheckHeartbeatAbilities(string json)
         {
-            AbilitiesMessageModel abilitytty = SharedClass.Json.ToObject<AbilitiesMessageModel>(json);
+            AbilitiesMessageModel abilitiesMessage = SharedClass.Json.ToObject<AbilitiesMessageModel>(json);
 
-            if (abilitytty == null || abilitytty.contents == null || abilitytty.contents.Count < 1)
+            if (abilitiesMessage == null || abilitiesMessage.contents == null || abilitiesMessage.contents.Count < 1)
             {
                 return false;
             }
 
-            return abilitytty.contents.Exists(x => x.servicename == "com.meldaria.heartbeat");
+            return abilitiesMessage.contents.Exists(x => x.servicename == "com.meldaria.heartbeat");
         }
        
         /// <summary>
@@ -392,10 +392,10 @@ namespace ConnectCore.TccpConnect
             byte[] jsonbyte = Encoding.UTF8.GetBytes(tccpData.JsonData);
             // A request carries 2 operation bytes, 4 prefix bytes and an 8-byte timestamp, which
             // makes 14. A response adds a four-byte block that holds the response code, making 18.
-            int preLength = ((int)writeType == 0 ? 14 : 18);
+            int preLength = (writeType == TccpMessageType.Request ? 14 : 18);
             byte[] headerBytes = new byte[9];
             //前缀
-            if ((int)writeType == 0)
+            if (writeType == TccpMessageType.Request)
             {
                 headerBytes[0] = 84;
                 headerBytes[1] = 67;
@@ -424,7 +424,7 @@ namespace ConnectCore.TccpConnect
 
             headerBytes = new byte[preLength + jsonbyte.Length];
             //操作码
-            if ((int)writeType == 0)
+            if (writeType == TccpMessageType.Request)
             {
                 headerBytes[0] = tccpData.Operation[0];
                 headerBytes[1] = tccpData.Operation[1];
@@ -457,7 +457,7 @@ namespace ConnectCore.TccpConnect
 
             //时间戳
 
-            int timestampStartIndex = ((int)writeType == 0) ? 6 : 10;
+            int timestampStartIndex = (writeType == TccpMessageType.Request) ? 6 : 10;
             var timespan = DateTime.Now.Ticks - startTimestamp;
             byte[] tsByte = BitConverter.GetBytes(timespan);
 
