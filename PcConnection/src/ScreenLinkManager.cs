@@ -54,7 +54,7 @@ namespace PcConnection
 
         private TccpSocketClient _tccpClient;
 
-        private static Process process1 = null;
+        private static Process viewerProcess = null;
 
         public bool HasMouseButton { get; private set; } = false;
 
@@ -78,22 +78,22 @@ namespace PcConnection
                 {
                     // Viewer arguments are "mode address port". Mode is 2 for ADB links and 1 for
                     // every other link type.
-                    var num = "1";
+                    var mode = "1";
                     if(LastLinkType == LinkTypes.ADB)
                     {
-                        num = "2";
+                        mode = "2";
                     }
 
                     // IsOpen stays true for the life of the viewer process. It drops back when the
                     // process exits, and that disposes the socket client.
-                    process1 = new Process();
-                    process1.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
-                    process1.StartInfo.Arguments = $"{num} {ConnectIp} {tccpClient.ConnectResult.Port}";
-                    process1.StartInfo.FileName = StartupFileName;
-                    process1.Start();
-                    process1.WaitForExit();
-                    process1.Dispose();
-                    process1 = null;
+                    viewerProcess = new Process();
+                    viewerProcess.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
+                    viewerProcess.StartInfo.Arguments = $"{mode} {ConnectIp} {tccpClient.ConnectResult.Port}";
+                    viewerProcess.StartInfo.FileName = StartupFileName;
+                    viewerProcess.Start();
+                    viewerProcess.WaitForExit();
+                    viewerProcess.Dispose();
+                    viewerProcess = null;
                     IsOpen = false;
                 }, TaskCreationOptions.LongRunning);
                 // True means the launch was queued on a worker, not that the viewer has started.
@@ -130,18 +130,18 @@ namespace PcConnection
 
             if (appExit)
             {
-                process1.Kill();
+                viewerProcess.Kill();
             }
             else
             {
                 Task.Run(() =>
                 {
-                    if (process1 != null)
+                    if (viewerProcess != null)
                     {
                         try
                         {
-                            if (!process1.WaitForExit(2000))
-                                process1.Kill();
+                            if (!viewerProcess.WaitForExit(2000))
+                                viewerProcess.Kill();
                         }
                         catch { }
 

@@ -70,8 +70,8 @@ namespace PcConnection.Common
                 return StartupManager.LanguageCodeText;
             }
             // "id" returns "in" here, before the switch is reached.
-            List<string> cs2 = new List<string> { "id" };
-            if (cs2.Contains(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName))
+            List<string> indonesianCodes = new List<string> { "id" };
+            if (indonesianCodes.Contains(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName))
             {
                 return "in";
             }

@@ -151,10 +151,10 @@ namespace PcConnection.Views
             Task.Run(() =>
              {
                  bool connectResult = false;
-                 var opResultResult = ScreenLinkManager.Instance.SendNetworkShareRequest(isOpen);
+                 var shareGranted = ScreenLinkManager.Instance.SendNetworkShareRequest(isOpen);
                  // Turning on needs both a granted share request and the service call. Any other
                  // case, including a refused share request, calls TurnOffHotspot.
-                 if (isOpen && opResultResult)
+                 if (isOpen && shareGranted)
                  {
                      try
                      {
@@ -164,9 +164,9 @@ namespace PcConnection.Views
                          });
                          connectResult = opResult.Success;
                      }
-                     catch (Exception var)
+                     catch (Exception ex)
                      {
-                         SharedClass.Log.Error(var);
+                         SharedClass.Log.Error(ex);
                      }
                  }
                  else
@@ -178,9 +178,9 @@ namespace PcConnection.Views
                          // succeeds, so the button is unchecked.
                          connectResult = opResult.Success && !isOpen;
                      }
-                     catch (Exception var)
+                     catch (Exception ex)
                      {
-                         SharedClass.Log.Error(var);
+                         SharedClass.Log.Error(ex);
                      }
                  }
                  // Keeps the button disabled for at least one more second after the service

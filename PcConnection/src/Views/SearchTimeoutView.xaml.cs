@@ -108,17 +108,17 @@ namespace PcConnection.Views
         /// </summary>
         private string GetLinkText(string text, string start, string end)
         {
-            int a = text.IndexOf(start);
-            if (a < 0)
+            int startIndex = text.IndexOf(start);
+            if (startIndex < 0)
             {
                 return "";
             }
-            int b = text.IndexOf(end, a);
-            if (a < 0 || b < 0)
+            int endIndex = text.IndexOf(end, startIndex);
+            if (startIndex < 0 || endIndex < 0)
             {
                 return "";
             }
-            return text.Substring(a, b - a + end.Length);
+            return text.Substring(startIndex, endIndex - startIndex + end.Length);
         }
 
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
