@@ -183,7 +183,7 @@ namespace PcConnection
         {
             notifyIcon = new System.Windows.Forms.NotifyIcon();
             notifyIcon.Text = "PC Connection";
-            notifyIcon.Icon = GetImageSource();
+            notifyIcon.Icon = GetTrayIcon();
             notifyIcon.Visible = true;
             notifyIcon.MouseClick += NotifyIcon_MouseDoubleClick;
             notifyIcon.ContextMenuStrip = new ContextMenuStrip();
@@ -194,7 +194,7 @@ namespace PcConnection
         /// <summary>
         /// Returns null when the packed icon resource is missing.
         /// </summary>
-        private static System.Drawing.Icon GetImageSource()
+        private static System.Drawing.Icon GetTrayIcon()
         {
             var iconSource = Application.GetResourceStream(new Uri("pack://application:,,,/PcConnection;component/PC_Connect.ico"));
             System.Drawing.Icon icon = null;

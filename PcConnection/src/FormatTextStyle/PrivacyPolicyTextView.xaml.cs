@@ -118,7 +118,7 @@ namespace PcConnection.FormatTextStyle
         /// <summary>
         /// Unlike GetPolicyText, this returns the span including both markers.
         /// </summary>
-        string GetPolicyText_1(string text, string start, string end)
+        string GetPolicyTextWithMarkers(string text, string start, string end)
         {
             int index1 = text.IndexOf(start);
             if (index1 < 0)
