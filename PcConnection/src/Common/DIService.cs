@@ -18,7 +18,7 @@ namespace PcConnection.Common
             Host = Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder()
                 .ConfigureServices(ConfigureServices).Build();
 
-            var ss = Host.Services.GetService(typeof(IWebpAnimation));
+            Host.Services.GetService(typeof(IWebpAnimation));
         }
 
         private static void ConfigureServices(HostBuilderContext hostContext, IServiceCollection services)

@@ -53,8 +53,7 @@ namespace PcConnection.ViewModels
         {
             if (parameter == null)
                 return;
-            bool b;
-            if (bool.TryParse(parameter.ToString(), out b))
+            if (bool.TryParse(parameter.ToString(), out _))
             {
                 HasDevice = true;
             }
