@@ -29,7 +29,6 @@ namespace PcConnection.Views
         private void CheckButton_Checked(object sender, RoutedEventArgs e)
         {
             IsEnabled = false;
-            IsEnabled = false;
             Task.Run(StartConnect).ContinueWith(task =>
             {
                 // IsCompleted is also true for a faulted task, in which case reading Result would
