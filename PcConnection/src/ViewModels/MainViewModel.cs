@@ -32,7 +32,7 @@ namespace PcConnection.ViewModels
                 return;
             }
 
-            MainWindowStateManager.Instance.SetMainWindowState(1);
+            MainWindowStateManager.Instance.SetMainWindowState(MainWindowStateManager.State.Normal);
             Navigator.Navigation<AgreementPage>();
         }
 
