@@ -87,7 +87,7 @@ namespace PcConnection.ViewModels
                 var result = new NsdScanResult
                 {
                     Ip = ip,
-                    Port = (int)port.Value
+                    Port = port.Value
                 };
                 isConnection = true;
                 NsdScanSuccessful?.Invoke(result);
