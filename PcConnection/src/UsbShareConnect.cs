@@ -21,12 +21,12 @@ namespace PcConnection
         /// </summary>
         public static void Run(string ip)
         {
-            lock (connectTask)
+            lock (connectingIps)
             {
-                if (connectTask.Contains(ip))
+                if (connectingIps.Contains(ip))
                     return;
 
-                connectTask.Add(ip);
+                connectingIps.Add(ip);
             }
             Task.Run(() =>
             {
@@ -36,15 +36,15 @@ namespace PcConnection
                 {
                     // Removed after Start returns, whatever the outcome, so a later notification
                     // can retry the same address.
-                    lock (connectTask)
-                        connectTask.Remove(ip);
+                    lock (connectingIps)
+                        connectingIps.Remove(ip);
                 }
                 catch { }
 
             });
         }
 
-        static List<string> connectTask = new List<string>();
+        static List<string> connectingIps = new List<string>();
 
         public void Start(string ip)
         {
