@@ -83,7 +83,7 @@ namespace PcConnection.Views
         /// Plays the animation once per hover. It does not restart while a run is playing, or until
         /// the pointer leaves and enters again.
         /// </summary>
-        private void Grid_MouseEnter(object sender, MouseEventArgs e)
+        private void MirroringButton_MouseEnter(object sender, MouseEventArgs e)
         {
             if (isMouseEnterMirror || isAnimationPlayMirror)
             {
@@ -113,7 +113,7 @@ namespace PcConnection.Views
             });
         }
 
-        private void Grid_MouseEnter_1(object sender, MouseEventArgs e)
+        private void HotspotButton_MouseEnter(object sender, MouseEventArgs e)
         {
             if (isMouseEnterHotspot || isAnimationPlayHotspot)
             {
@@ -144,17 +144,17 @@ namespace PcConnection.Views
         /// overlapping request. The check state is read here because the worker thread cannot touch
         /// the control.
         /// </summary>
-        private void CheckBox_Click(object sender, RoutedEventArgs e)
+        private void HotspotButton_Click(object sender, RoutedEventArgs e)
         {
             hotspotButton.IsEnabled = false;
             bool isOpen = hotspotButton.IsChecked.GetValueOrDefault();
             Task.Run(() =>
              {
                  bool connectResult = false;
-                 var opResultResult = ScreenLinkManager.Instance.SendNetworkShareRequest(isOpen);
+                 var shareGranted = ScreenLinkManager.Instance.SendNetworkShareRequest(isOpen);
                  // Turning on needs both a granted share request and the service call. Any other
                  // case, including a refused share request, calls TurnOffHotspot.
-                 if (isOpen && opResultResult)
+                 if (isOpen && shareGranted)
                  {
                      try
                      {
@@ -164,9 +164,9 @@ namespace PcConnection.Views
                          });
                          connectResult = opResult.Success;
                      }
-                     catch (Exception var)
+                     catch (Exception ex)
                      {
-                         SharedClass.Log.Error(var);
+                         SharedClass.Log.Error(ex);
                      }
                  }
                  else
@@ -178,9 +178,9 @@ namespace PcConnection.Views
                          // succeeds, so the button is unchecked.
                          connectResult = opResult.Success && !isOpen;
                      }
-                     catch (Exception var)
+                     catch (Exception ex)
                      {
-                         SharedClass.Log.Error(var);
+                         SharedClass.Log.Error(ex);
                      }
                  }
                  // Keeps the button disabled for at least one more second after the service
@@ -229,12 +229,12 @@ namespace PcConnection.Views
             }
         }
 
-        private void Grid_MouseLeave(object sender, MouseEventArgs e)
+        private void MirroringButton_MouseLeave(object sender, MouseEventArgs e)
         {
             isMouseEnterMirror = false;
         }
 
-        private void Grid_MouseLeave_1(object sender, MouseEventArgs e)
+        private void HotspotButton_MouseLeave(object sender, MouseEventArgs e)
         {
             isMouseEnterHotspot = false;
         }

@@ -97,7 +97,7 @@ namespace PcConnection.Views
         {
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void QRCodeButton_Click(object sender, RoutedEventArgs e)
         {
             DIService.GetService<INavigationFrame>().Navigation<QRCodeConnectView>();
             MessageBoxSingle.CloseBox();
@@ -108,17 +108,17 @@ namespace PcConnection.Views
         /// </summary>
         private string GetLinkText(string text, string start, string end)
         {
-            int a = text.IndexOf(start);
-            if (a < 0)
+            int startIndex = text.IndexOf(start);
+            if (startIndex < 0)
             {
                 return "";
             }
-            int b = text.IndexOf(end, a);
-            if (a < 0 || b < 0)
+            int endIndex = text.IndexOf(end, startIndex);
+            if (startIndex < 0 || endIndex < 0)
             {
                 return "";
             }
-            return text.Substring(a, b - a + end.Length);
+            return text.Substring(startIndex, endIndex - startIndex + end.Length);
         }
 
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -126,7 +126,7 @@ namespace PcConnection.Views
             this.DragMove();
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void OkButton_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }
