@@ -32,14 +32,14 @@ namespace PcConnection
             }
         }
 
-        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
+        private void MainWindow_Loaded1(object sender, RoutedEventArgs e)
         {
             // Until the privacy agreement marker exists, the window state is not changed here.
             if (StartupManager.GetPrivacyAgreement())
                 MainWindowStateManager.Instance.SetMainWindowState(MainWindowStateManager.State.Normal);
 
             // Unsubscribed so this runs only on the first load.
-            Loaded -= MainWindow_Loaded;
+            Loaded -= MainWindow_Loaded1;
         }
 
         private void MainWindow_Activated(object sender, EventArgs e)

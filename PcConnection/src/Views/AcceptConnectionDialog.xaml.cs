@@ -52,13 +52,13 @@ public partial class AcceptConnectionDialog
     public bool IsRemember { get; private set; }
     public bool IsAccept { get; set; }
 
-    private void RejectButton_Click(object sender, RoutedEventArgs e)
+    private void Button_Click(object sender, RoutedEventArgs e)
     {
         IsRemember = RememberBox.IsChecked.GetValueOrDefault();
         DialogResult = false;
     }
 
-    private void AcceptButton_Click(object sender, RoutedEventArgs e)
+    private void Button_Click_1(object sender, RoutedEventArgs e)
     {
         IsRemember = RememberBox.IsChecked.GetValueOrDefault();
         // Only this button sets IsAccept. Both buttons record the checkbox state.

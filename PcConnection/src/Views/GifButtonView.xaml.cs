@@ -83,7 +83,7 @@ namespace PcConnection.Views
         /// Plays the animation once per hover. It does not restart while a run is playing, or until
         /// the pointer leaves and enters again.
         /// </summary>
-        private void MirroringButton_MouseEnter(object sender, MouseEventArgs e)
+        private void Grid_MouseEnter(object sender, MouseEventArgs e)
         {
             if (isMouseEnterMirror || isAnimationPlayMirror)
             {
@@ -113,7 +113,7 @@ namespace PcConnection.Views
             });
         }
 
-        private void HotspotButton_MouseEnter(object sender, MouseEventArgs e)
+        private void Grid_MouseEnter_1(object sender, MouseEventArgs e)
         {
             if (isMouseEnterHotspot || isAnimationPlayHotspot)
             {
@@ -144,7 +144,7 @@ namespace PcConnection.Views
         /// overlapping request. The check state is read here because the worker thread cannot touch
         /// the control.
         /// </summary>
-        private void HotspotButton_Click(object sender, RoutedEventArgs e)
+        private void CheckBox_Click(object sender, RoutedEventArgs e)
         {
             hotspotButton.IsEnabled = false;
             bool isOpen = hotspotButton.IsChecked.GetValueOrDefault();
@@ -229,12 +229,12 @@ namespace PcConnection.Views
             }
         }
 
-        private void MirroringButton_MouseLeave(object sender, MouseEventArgs e)
+        private void Grid_MouseLeave(object sender, MouseEventArgs e)
         {
             isMouseEnterMirror = false;
         }
 
-        private void HotspotButton_MouseLeave(object sender, MouseEventArgs e)
+        private void Grid_MouseLeave_1(object sender, MouseEventArgs e)
         {
             isMouseEnterHotspot = false;
         }

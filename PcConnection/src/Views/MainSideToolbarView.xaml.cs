@@ -52,7 +52,7 @@ namespace PcConnection.Views
         /// The popup is closed first so it does not stay over the message box; a clipboard failure
         /// is logged and the message still shows.
         /// </summary>
-        private void ShareButton_Click(object sender, RoutedEventArgs e)
+        private void Button_Click(object sender, RoutedEventArgs e)
         {
             moreBtn.IsChecked = false;
             try
@@ -65,20 +65,20 @@ namespace PcConnection.Views
             }
             MessageBoxSingle.Show(MultiLanguageManage.GetString("CopiedShareLinkMessageBoxText"));
         }
-        private void VersionButton_Click(object sender, RoutedEventArgs e)
+        private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             moreBtn.IsChecked = false;
             // Version comes from the running executable's file version; a null module file name
             // leaves the version part empty.
             MessageBoxSingle.Show(MultiLanguageManage.GetString("VersionNumberText") + ":" + FileVersionInfo.GetVersionInfo(Process.GetCurrentProcess()?.MainModule?.FileName)?.FileVersion);
         }
-        private void SettingsButton_Click(object sender, RoutedEventArgs e)
+        private void Button_Click_2(object sender, RoutedEventArgs e)
         {
 
             new SettingsPage { Owner = Application.Current.MainWindow }.ShowDialog();
         }
 
-        private void ReconnectButton_Click(object sender, RoutedEventArgs e)
+        private void Button_Click_3(object sender, RoutedEventArgs e)
         {
             //重连
             RpcService.Instance.GetRpcService<ICastRpc>().ReopenMainScreen();

@@ -62,12 +62,12 @@ namespace PcConnection.Views
             AnimationCTS.Cancel();
         }
 
-        private void QRCodeButton_Click(object sender, RoutedEventArgs e)
+        private void Button_Click(object sender, RoutedEventArgs e)
         {
             DIService.GetService<INavigationFrame>().Navigation<QRCodeConnectView>();
         }
 
-        private void BleButton_Click(object sender, RoutedEventArgs e)
+        private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             DIService.GetService<INavigationFrame>().Navigation<BleConnectView>();
         }

@@ -97,7 +97,7 @@ namespace PcConnection.Views
         {
         }
 
-        private void QRCodeButton_Click(object sender, RoutedEventArgs e)
+        private void Button_Click(object sender, RoutedEventArgs e)
         {
             DIService.GetService<INavigationFrame>().Navigation<QRCodeConnectView>();
             MessageBoxSingle.CloseBox();
@@ -126,7 +126,7 @@ namespace PcConnection.Views
             this.DragMove();
         }
 
-        private void OkButton_Click(object sender, RoutedEventArgs e)
+        private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             this.Close();
         }
