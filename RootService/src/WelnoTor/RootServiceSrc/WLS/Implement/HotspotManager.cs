@@ -84,12 +84,12 @@ namespace WelnoTor.RootServiceSrc.WLS.Implement
 
         private bool WaitForFile(string filePath)
         {
-            int timeSecond = 20;
+            int triesLeft = 20;
             while (!File.Exists(filePath))
             {
-                timeSecond--;
+                triesLeft--;
                 Thread.Sleep(500);
-                if (timeSecond <= 0)
+                if (triesLeft <= 0)
                 {
                     return false;
                 }
